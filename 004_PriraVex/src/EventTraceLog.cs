@@ -78,7 +78,32 @@ namespace PriraVex
         /// <summary>
         /// 戻り値エラー記録
         /// </summary>
-        TraceLevelAplError = 93
+        TraceLevelAplError = 93,
+
+        #endregion
+
+        #region 各部で使用する別名
+        //*****************************
+        // 各部で使用する別名(値は同じ意味のレベル)
+        //*****************************
+        OFF = TraceLevelDefault, Off = TraceLevelDefault, Disable = TraceLevelDefault,
+        Debug = TraceLevelDebug, DEBUG = TraceLevelDebug, DBG = TraceLevelDebug, DEBG = TraceLevelDebug, Dbg = TraceLevelDebug,
+        All = TraceLevelDebug, TraceLevel2 = TraceLevelDebug,
+        Detail = TraceLevelDetail, DETAIL = TraceLevelDetail, LOG_DETAIL = TraceLevelDetail, TRACE_PARAMETER = TraceLevelDetail,
+        Stacktrace = TraceLevelDetail, Stack = TraceLevelDetail, ERST = TraceLevelDetail, ControlCommand = TraceLevelDetail,
+        TRACE_MAIN = TraceLevelFunctionIN, TRACE_MODULE = TraceLevelFunctionIN, TRACE = TraceLevelFunctionIN, Trace = TraceLevelFunctionIN,
+        Trc = TraceLevelFunctionIN, LOG_TRACE = TraceLevelFunctionIN, Calling = TraceLevelFunctionIN, DeviceCalled = TraceLevelFunctionIN,
+        Api = TraceLevelFunctionIN, API = TraceLevelFunctionIN,
+        EXIT = TraceLevelFunctionExit, RETV = TraceLevelFunctionExit, RES = TraceLevelFunctionExit, ClassOut = TraceLevelFunctionExit,
+        OUTPUT = TraceLevelFunctionExit, OUTDESC = TraceLevelFunctionExit,
+        USER = TraceLevelMessage, Log = TraceLevelMessage, LOG_INTERNAL = TraceLevelMessage,
+        Information = TraceLevelInformation, INFO = TraceLevelInformation, INF = TraceLevelInformation, GENERAL = TraceLevelInformation,
+        Eve = TraceLevelInformation,
+        FATAL = TraceLevelAplError, Fatal = TraceLevelAplError, ERROR = TraceLevelAplError, Error = TraceLevelAplError, Err = TraceLevelAplError,
+        ERR = TraceLevelAplError, ERRR = TraceLevelAplError, SUBERROR = TraceLevelAplError, TRACE_ERROR = TraceLevelAplError,
+        div_Error = TraceLevelAplError, WARNING = TraceLevelAplError, Warning = TraceLevelAplError,
+        LogLevel1 = TraceLevelAplError, LogLevel2 = TraceLevelAplError, LogLevel3 = TraceLevelAplError,
+        LogLevel4 = TraceLevelAplError, LogLevel5 = TraceLevelAplError, LogLevel6 = TraceLevelAplError
 
         #endregion
     }

@@ -81,7 +81,7 @@ namespace PortService
             properties["portName"] = "PortService";
             properties["exclusiveAddressUse"] = false; // オブジェクト利用の許可
             servChannel = new IpcChannel(properties, null, new BinaryServerFormatterSinkProvider());
-            ChannelServices.RegisterChannel(servChannel, true);
+            ChannelServices.RegisterChannel(servChannel, false);
             remoteObject = new PortServiceRemote.PortServiceRemoteObject();
             remoteObject.PSOpenPortEvent += new PortServiceRemote.PortServiceRemoteObject.PSOpenPortEventHandler(this.PSOpenPort);
             remoteObject.PSReadPortEvent += new PortServiceRemote.PortServiceRemoteObject.PSReadPortEventHandler(this.PSReadPort);
