@@ -924,7 +924,6 @@ namespace PortService
                     if (bNowAccess == false)
                     {
                         RemotingServices.Disconnect(remoteObject);
-                        ChannelServices.UnregisterChannel(servChannel);
                         TerminatePortServiceEvent();
                         TerminatePortServiceEventCalled = true;
                     }
@@ -948,7 +947,6 @@ namespace PortService
                 if (bNowAccess == false)
                 {
                     RemotingServices.Disconnect(remoteObject);
-                    ChannelServices.UnregisterChannel(servChannel);
                     TerminatePortServiceEvent();
                     TerminatePortServiceEventCalled = true;
                 }
@@ -2425,7 +2423,6 @@ namespace PortService
                         if (bNowAccess == false)
                         {
                             RemotingServices.Disconnect(remoteObject);
-                            ChannelServices.UnregisterChannel(servChannel);
                             TerminatePortServiceEvent();
                             TerminatePortServiceEventCalled = true;
                         }
@@ -2451,7 +2448,6 @@ namespace PortService
                     if (bNowAccess == false)
                     {
                         RemotingServices.Disconnect(remoteObject);
-                        ChannelServices.UnregisterChannel(servChannel);
                         TerminatePortServiceEvent();
                         TerminatePortServiceEventCalled = true;
                     }
