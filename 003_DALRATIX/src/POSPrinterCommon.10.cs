@@ -4,7 +4,6 @@
 
 using PriraVex;
 using Microsoft.PointOfService;
-using Microsoft.PointOfService.BasicServiceObjects;
 using Microsoft.PointOfService.BaseServiceObjects;
 using System;
 using System.Diagnostics;
@@ -938,17 +937,18 @@ namespace DALRATIX {
         }
 
         /// <summary>
-        /// 回転印刷処理（未対応のため何もしない）
+        /// 回転印刷処理（トランザクション印刷と同じ処理で印刷する）
         /// </summary>
         /// <param name="collection"></param>
         /// <returns></returns>
         protected override PrintResults RotatePrintImpl(RotatePrintCollection collection) {
-            PrintResults Result = new PrintResults();
-            return Result;
+            PrintOperationCollection operations = new PrintOperationCollection(collection.Station);
+            operations.Add(new RotatePrintOperation(collection));
+            return TransactionPrintImpl(operations);
         }
 
         /// <summary>
-        /// ビットマップ登録処理（未対応のため何もしない）
+        /// ビットマップ登録処理（ESC|#B で印刷するビットマップを保持する）
         /// </summary>
         /// <param name="bitmapNumber"></param>
         /// <param name="station"></param>
@@ -957,16 +957,18 @@ namespace DALRATIX {
         /// <param name="alignment"></param>
         protected override void SetBitmapImpl(int bitmapNumber, PrinterStation station, string fileName,
             int width, int alignment) {
+            StoreSetBitmap(bitmapNumber, station, fileName, width, alignment);
         }
 
         /// <summary>
-        /// ページモード印刷処理（未対応のため何もしない）
+        /// ページモード印刷処理（トランザクション印刷と同じ処理で印刷する）
         /// </summary>
         /// <param name="collection"></param>
         /// <returns></returns>
         protected override PrintResults PageModePrintImpl(PageModePrintCollection collection) {
-            PrintResults Result = new PrintResults();
-            return Result;
+            PrintOperationCollection operations = new PrintOperationCollection(collection.Station);
+            operations.Add(new PageModePrintOperation(collection));
+            return TransactionPrintImpl(operations);
         }
     }
 }

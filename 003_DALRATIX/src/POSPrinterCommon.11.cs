@@ -1,6 +1,5 @@
 using System;
 using Microsoft.PointOfService.BaseServiceObjects;
-using Microsoft.PointOfService.BasicServiceObjects;
 using Microsoft.PointOfService;
 using System.Text;
 using System.Threading;

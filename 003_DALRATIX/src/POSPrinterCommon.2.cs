@@ -5,7 +5,6 @@ using System.Text;
 using System.Threading;
 
 using Microsoft.PointOfService;
-using Microsoft.PointOfService.DeviceServiceObjects;
 using Microsoft.PointOfService.BaseServiceObjects;
 
 namespace DALRATIX

@@ -4,7 +4,6 @@ using System.Drawing.Imaging;
 using PriraVex;
 using Microsoft.PointOfService;
 using Microsoft.PointOfService.BaseServiceObjects;
-using PortService.Remote;
 
 namespace DALRATIX
 {

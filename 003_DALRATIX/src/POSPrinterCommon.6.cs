@@ -329,8 +329,8 @@ namespace DALRATIX
 					// GetField returns null if PrinterProperties has no such private instance
 					// field, and SetValue would then throw a NullReferenceException. That
 					// exception is not a PosControlException, so the catch below does not log it.
-					FieldInfo field = typeof(PrinterProperties).GetField( "pagemodehorizontalposition",BindingFlags.NonPublic|BindingFlags.Instance );
-					field.SetValue(p,value);
+					FieldInfo @field = typeof(PrinterProperties).GetField( "pagemodehorizontalposition",BindingFlags.NonPublic|BindingFlags.Instance );
+					@field.SetValue(p,value);
 				}
 				catch (PosControlException exc)
 				{
@@ -548,8 +548,8 @@ namespace DALRATIX
 					{
 						throw new PosControlException("IDS_INVALID_PROPERTY_VALUE",ErrorCode.Illegal);
 					}
-					FieldInfo field = typeof(PrinterProperties).GetField( "pagemodeverticalposition",BindingFlags.NonPublic|BindingFlags.Instance );
-					field.SetValue(p,value);
+					FieldInfo @field = typeof(PrinterProperties).GetField( "pagemodeverticalposition",BindingFlags.NonPublic|BindingFlags.Instance );
+					@field.SetValue(p,value);
 				}
 				catch (PosControlException exc)
 				{

@@ -2,8 +2,6 @@ using System;
 using System.Threading;
 using Microsoft.PointOfService;
 using Microsoft.PointOfService.BaseServiceObjects;
-using Microsoft.PointOfService.BasicServiceObjects;
-using Microsoft.PointOfService.ControlBase;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Diagnostics;
@@ -126,7 +124,7 @@ namespace DALRATIX{
             base.Properties.RecLineChars = 0;
             base.Properties.RecLineCharsList = new int[] {};
             base.Properties.RecLineHeight = 0;
-            base.Properties.RecLineSpacing = 0;
+            base.Properties.RecLineSpacing = 32;          // ESC 3 standard line feed amount (BeginOutputString)
             base.Properties.RecLineWidth = 0;
             base.Properties.RecLetterQuality = false;
             base.Properties.RecEmpty = false;
@@ -196,6 +194,9 @@ namespace DALRATIX{
 
         public override void PageModePrint(PageModePrintControl control){
 			base.PageModePrint(control);
+			// Page-mode printing runs from PageMode until Normal or Cancel.
+			if (control == PageModePrintControl.PageMode || control == PageModePrintControl.Normal || control == PageModePrintControl.Cancel)
+				IsPageModePrint = (control == PageModePrintControl.PageMode);
 		}
 
         public override void PrintBarCode(PrinterStation station, string data,

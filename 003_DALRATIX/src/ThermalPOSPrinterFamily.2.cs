@@ -3,7 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.Threading;
 using Microsoft.PointOfService.BaseServiceObjects;
-using Microsoft.PointOfService.BasicServiceObjects.DeviceEvents;
 
 using Microsoft.PointOfService;
 using System.Collections.Generic;

@@ -2,11 +2,6 @@ using System;
 using System.Drawing;
 using Microsoft.PointOfService;
 using PriraVex;
-using CSJCOMMON;
-using CSJSERVICECOMMON;
-using CSJOPOSCOMMON;
-using CSJSERVER;
-using POSPRINTERSERVICEOPOS;
 namespace DALRATIX
 {
 	/// <summary>
@@ -131,11 +126,11 @@ namespace DALRATIX
 						data,
 						symbology,
 						height, width, alignment, textPosition,
-						out lBuffer,
-						out lSize,
-                        out multi_h,
-                        out multi_w,
-                        out moduleWidth,
+						ref lBuffer,
+						ref lSize,
+                        ref multi_h,
+                        ref multi_w,
+                        ref moduleWidth,
                         false,
 						prntInfo,
 						IsPageModePrint);
@@ -267,7 +262,7 @@ namespace DALRATIX
 
                 // CreateBitmap loads the file only to validate it. If loading fails or yields
                 // null, no command is built, and the error check below decides whether to throw.
-                lErrorInfo = CreateBitmap(fileName, out lBitmap);
+                lErrorInfo = CreateBitmap(fileName, ref lBitmap);
 
                 // The print-state snapshot and the command checks run only for a bitmap that
                 // loaded. If CreateBitmap reported Success but returned null, the method goes
@@ -330,8 +325,8 @@ namespace DALRATIX
                                 null,
                                 width,
                                 alignment,
-                                out lBuffer,
-                                out lSize,
+                                ref lBuffer,
+                                ref lSize,
                                 prntInfo,
                                 false);
                         }
@@ -340,7 +335,7 @@ namespace DALRATIX
                             // The loaded bitmap object is passed here rather than the file name,
                             // so the file is not read a second time.
                             lErrorInfo = GetPrintBitmapCommand(station, lBitmap, width, alignment,
-                                out lBuffer, out lSize, prntInfo);
+                                ref lBuffer, ref lSize, prntInfo);
                         }
                     }
                 }
@@ -460,15 +455,15 @@ namespace DALRATIX
                             bitmap,
                             width,
                             alignment,
-                            out lBuffer,
-                            out lSize,
+                            ref lBuffer,
+                            ref lSize,
                             prntInfo,
                             true);
                     }
                     else
                     {
                         lErrorInfo = GetPrintBitmapCommand(station, bitmap, width, alignment,
-                            out lBuffer, out lSize, prntInfo);
+                            ref lBuffer, ref lSize, prntInfo);
                     }
                 }
 
@@ -642,7 +637,7 @@ namespace DALRATIX
 
 				// The mark-feed command is built only to check the feed type before the base call
 				// performs the feed.
-				lErrorInfo = GetMarkFeedCommand(type, out lBuffer, out lSize);
+				lErrorInfo = GetMarkFeedCommand(type, ref lBuffer, ref lSize);
 				if (lErrorInfo.errorCode != ErrorCode.Success)
 				{
 					throw new PosControlException("", lErrorInfo.errorCode, lErrorInfo.errorExtendedCode);
