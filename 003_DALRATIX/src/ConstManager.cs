@@ -22,6 +22,11 @@ namespace DALRATIX
         #region command value
         public const int OpenDrawer	= 1;
 		#endregion
+
+        /// <summary>
+        /// Wait without a time limit (timeouts and WaitOne).
+        /// </summary>
+        public const int Forever = System.Threading.Timeout.Infinite;
   
 		#region Stop Bit
 		public const byte OneStopBit= 0; /*one stop bit*/
@@ -282,6 +287,37 @@ namespace DALRATIX
             AMExclusive             = 0x02
         }
 
+        /// <summary>
+        /// Handshake setting as the configuration stores it (the utility's list position):
+        /// HSNone (0) is its first entry, DTR/DSR; any other value is Xon/Xoff.
+        /// </summary>
+        public enum HandShake
+        {
+            HSNone                  = 0
+        }
+
+        /// <summary>
+        /// Parity setting as the configuration stores it (0 None, 1 Odd, 2 Even).
+        /// </summary>
+        public enum Parity
+        {
+            NoParity                = 0
+        }
+
+        public enum BitLength
+        {
+            DataBit8                = 8
+        }
+
+        /// <summary>
+        /// Equipment attached to a port (PortMonitor's ConnEquipments bits); a stand-alone drawer
+        /// sets none.
+        /// </summary>
+        public enum EquipTypeType
+        {
+            EQTAloneCD              = PortMonitor.OposFlgETypeNonConnect
+        }
+
         #endregion
 
         #region Status Code(s)
@@ -301,5 +337,39 @@ namespace DALRATIX
 	    public const int StatusAutoCutterOK    =     0x0000;
 	    public const int StatusAutoCutterError =     0x0001;
         #endregion
+    }
+
+    /// <summary>
+    /// Extended codes of the network checks (switch labels on errorExtendedCode).
+    /// </summary>
+    public static class ErrorCodeExtended
+    {
+        public const int None             = 0;
+        public const int InvalidIPAddress = 60010;
+        public const int PingCheck        = 60011;
+        public const int PortCheck        = 60012;
+        public const int PortHandle       = 60013;
+    }
+
+    /// <summary>
+    /// Extended codes thrown with PosControlException; USBFunctionDisable is the 60004 PortMonitor
+    /// returns for a USB port (ConstManager.OposExUSBPortError).
+    /// </summary>
+    public enum ExceptionErrorExtended
+    {
+        USBFunctionDisable    = ConstManager.OposExUSBPortError,
+        PortNotSetPreferences = 60005,
+        OpenPortFailed        = 60006,
+        LANFunctionDisable    = 60007,
+        UnsupportedStatus     = 60008
+    }
+
+    /// <summary>
+    /// Equipment type of a drawer service object: the second drawer of a thermal printer
+    /// (PortMonitor's drawer-2 bit; CTCashDrawer1 sets the drawer-1 bit, 0x02).
+    /// </summary>
+    public enum EQ_TYPE
+    {
+        EQ_TYPE_THERMAL = PortMonitor.OposFlgETypeDrawer2
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for POS for .NET: the cash drawer device (CashDrawer, what the application calls) and
-// its service object base (BaseServiceObjects.CashDrawerBase with CashDrawerProperties). Written
-// from the callers (DALRATIX CashDrawerCommon and its subclasses, AlmeLin); see PosCommon.cs.
+// its service object base (CashDrawerBase with CashDrawerProperties; in this namespace, as
+// CashDrawerCommon names it with only `using Microsoft.PointOfService`). Written from the callers
+// (DALRATIX CashDrawerCommon and its subclasses, AlmeLin); see PosCommon.cs.
 using System;
 using System.Threading;
 using Microsoft.PointOfService.BaseServiceObjects;
@@ -15,22 +16,44 @@ namespace Microsoft.PointOfService
         public abstract void OpenDrawer();
         public abstract void WaitForDrawerClose(int beepTimeout, int beepFrequency, int beepDuration, int beepDelay);
     }
-}
 
-namespace Microsoft.PointOfService.BaseServiceObjects
-{
     public class CashDrawerProperties : CommonProperties
     {
+        private bool drawerOpened;
+        internal Action<bool> DrawerOpenedChanged;
+
         public bool CapStatus { get; set; }
         public bool CapStatusMultiDrawerDetect { get; set; }
-        public bool DrawerOpened { get; set; }
+
+        /// <summary>Set by the service object from the printer's status; a change raises StatusUpdate (StatusOpen/StatusClosed).</summary>
+        public bool DrawerOpened
+        {
+            get { return drawerOpened; }
+            set
+            {
+                bool changed = drawerOpened != value;
+                drawerOpened = value;
+                if (changed && DrawerOpenedChanged != null)
+                {
+                    DrawerOpenedChanged(value);
+                }
+            }
+        }
     }
 
     public abstract class CashDrawerBase : CashDrawer
     {
         protected override CommonProperties CreateProperties()
         {
-            return new CashDrawerProperties();
+            CashDrawerProperties properties = new CashDrawerProperties();
+            properties.DrawerOpenedChanged = opened =>
+            {
+                if (properties.DeviceEnabled)
+                {
+                    QueueEvent(new StatusUpdateEventArgs(opened ? StatusCodes.StatusOpen : StatusCodes.StatusClosed));
+                }
+            };
+            return properties;
         }
 
         protected CashDrawerProperties Properties
