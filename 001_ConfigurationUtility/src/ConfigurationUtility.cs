@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
+using ShowCommands = ConfigurationUtility.NetworkSettings.ShowCommands;
 
 namespace ConfigurationUtility
 {

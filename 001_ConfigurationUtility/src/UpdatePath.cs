@@ -113,7 +113,7 @@ namespace ConfigurationUtility
 
             // Writing under LocalMachine needs write rights to that key; without them CreateSubKey
             // throws before anything is saved or closed.
-            Microsoft.Win32.RegistryKey hive_key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Northwind Printing\POS for .NET");
+            Microsoft.Win32.RegistryKey hive_key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DORLAFEN\POS for .NET");
             hive_key.SetValue("Config_Utility_Option_EXE", path);
             hive_key.Close();
             // Keeps IpSetPath in step with the stored value so the caller can read it after the
