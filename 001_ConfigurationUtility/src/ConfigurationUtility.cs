@@ -267,7 +267,7 @@ namespace ConfigurationUtility
                 // LoadFrom with a relative name resolves against the current working directory,
                 // not necessarily the executable's folder.
                 MyCheckHealthLibrary = Assembly.LoadFrom("AlmeLin.dll");
-                MyCheckHealthType = MyCheckHealthLibrary.GetType("AlmeLin.CSJCheckHealth");
+                MyCheckHealthType = MyCheckHealthLibrary.GetType("AlmeLin.ELNELORCheckHealth");
 
                 if (null != MyCheckHealthType)
                 {
