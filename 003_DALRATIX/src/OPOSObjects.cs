@@ -266,6 +266,8 @@ namespace DALRATIX
     }
 
 
+#if PRINTER_CLASSES_LEFT_OUT
+    // Stands in for DALRATIX.cs's ThermalCDStatusObjectCommand while the printer classes are left out.
     /// <summary>
     /// Drawer status from the printer's status word: bit 0x4 is the drawer connector's pin 3
     /// (high when set). Pin3 1 means the drawer is open while pin 3 is high, 0 while it is low.
@@ -304,6 +306,7 @@ namespace DALRATIX
             this.CashDrawerStatusCode = -1;
         }
     }
+#endif
 
 
     /// <summary>
