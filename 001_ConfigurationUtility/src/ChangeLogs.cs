@@ -474,7 +474,7 @@ namespace ConfigurationUtility
 
 				//Exist of an invalid characters in a file name
 				//Judgement of an invalid name
-				int pos = this.LogFilePath.LastIndexOf('\\');
+				int pos = this.LogFilePath.LastIndexOf(Path.DirectorySeparatorChar);
 				string fileName = this.LogFilePath.Substring(pos + 1);	// Extract the file name
 				string ext = Path.GetExtension(fileName);
 				// The extension is removed so that, for example, "con.txt" is compared as "con"
