@@ -14,6 +14,9 @@
 //                         near end 0x03 | paper end 0x0C, 0x00
 //   GS I n (1D 49 n)      n=1..3 one ID byte; n=0x41 firmware, 0x42 maker, 0x43 model, 0x44 serial:
 //                         '_' text NUL
+//   GS ( H 06 00 30 30 d1..d4   process ID response: 37 22 d1..d4 NUL
+//   GS ( k ... 31 50 / 43 / 52  QR code: keeps the stored data length and module size and answers
+//                         the size request with 37 36 <width> 1F <height> 1F 30 NUL (dots, ASCII)
 //   DLE DC4 1 m t         drawer kick (10 14 01 m t): the drawer opens
 // Power off drops the connections and stops listening until power on.
 //
@@ -53,6 +56,8 @@ namespace PrinterStandIn
             public NetworkStream Stream;
             public bool AutoStatus;
             public readonly List<byte> Pending = new List<byte>();
+            public int QrLength;
+            public int QrModule = 3;
         }
 
         public Printer(int port, string outputPath)
@@ -261,6 +266,29 @@ namespace PrinterStandIn
                     }
                     i += 3;
                 }
+                else if (b == 0x1D && c == 0x28 && (n == 0x48 || n == 0x6B))
+                {
+                    if (i + 4 >= p.Count)
+                    {
+                        break;
+                    }
+                    int len = p[i + 3] + p[i + 4] * 256;
+                    if (i + 5 + len > p.Count)
+                    {
+                        break;
+                    }
+                    if (n == 0x48 && len == 6)
+                    {
+                        Send(client, new byte[] { 0x37, 0x22, p[i + 7], p[i + 8], p[i + 9], p[i + 10], 0x00 });
+                    }
+                    else if (n == 0x6B && len >= 3 && p[i + 5] == 0x31)
+                    {
+                        if (p[i + 6] == 0x50) client.QrLength = len - 3;
+                        else if (p[i + 6] == 0x43) client.QrModule = p[i + 7];
+                        else if (p[i + 6] == 0x52) Send(client, QrSize(client));
+                    }
+                    i += 5 + len;
+                }
                 else if (b == 0x1D && c == 0x49)
                 {
                     Send(client, Identification(n));
@@ -314,6 +342,19 @@ namespace PrinterStandIn
                     Send(c, status);
                 }
             }
+        }
+
+        // QR code version by data length (byte mode, error correction L), 4 modules more a version.
+        private static byte[] QrSize(Client client)
+        {
+            int[] capacity = { 17, 32, 53, 78, 106, 134, 154, 192, 230, 271 };
+            int version = Array.FindIndex(capacity, cap => cap >= client.QrLength) + 1;
+            if (version == 0)
+            {
+                version = 10 + (client.QrLength - 271 + 39) / 40;
+            }
+            string dots = ((17 + 4 * version) * client.QrModule).ToString();
+            return Encoding.ASCII.GetBytes("76" + dots + "\u001F" + dots + "\u001F0\0");
         }
 
         private static byte[] Identification(byte n)
