@@ -4,6 +4,7 @@ using System.Text;
 using System.Reflection;
 using System.Threading;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using Microsoft.PointOfService;
@@ -1850,9 +1851,8 @@ namespace DALRATIX
         public void PMRegisterChannel()
         {
             eventLog.Logput(PriraVex.TraceLogLevel.DeviceCalled, "DALRATIX.dll", ClassName, "PMRegisterChannel", "start");
-            clientChannel = new System.Runtime.Remoting.Channels.Ipc.IpcClientChannel(ipcClientChannelName, null);
-            // true makes the channel secure, so the service side has to accept a secured channel.
-            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(clientChannel, true);
+            clientChannel = new System.Runtime.Remoting.Channels.Ipc.IpcClientChannel(ipcClientChannelName, new BinaryClientFormatterSinkProvider());
+            System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(clientChannel, false);
             try
             {
                 System.Text.StringBuilder ipcClientUri = new System.Text.StringBuilder();
@@ -3662,18 +3662,19 @@ namespace DALRATIX
         }
         /// <summary>
         /// Starts the port service executable from this assembly's folder when no process with that
-        /// name is running, then waits 1000 ms for it to come up. Errors are only logged, so the
+        /// name is running (under Mono, whose processes all go by mono-sgen, none with PortService.exe loaded), then
+        /// waits 1000 ms for it to come up. Errors are only logged, so the
         /// remoting call that follows is what fails.
         /// </summary>
         private void ProcessAccessStart()
         {
             try
             {
-                if (System.Diagnostics.Process.GetProcessesByName(PortServiceName).Length.CompareTo(0) == 0)
+                if (System.Diagnostics.Process.GetProcessesByName(PortServiceName).Length.CompareTo(0) == 0 && !System.Diagnostics.Process.GetProcessesByName("mono-sgen").Any(p => p.Modules.Cast<System.Diagnostics.ProcessModule>().Any(m => m.ModuleName == PortServiceName + ".exe")))
                 {
                     //"PortService"の取得（起動していない時のみ起動）
                     eventLog.Logput(PriraVex.TraceLogLevel.DeviceCalled, "DALRATIX.dll", ClassName, "ProcessAccessStart", "PortService Start");
-                    System.Diagnostics.Process.Start(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(this.GetType()).Location) + @"\" + PortMonitor.PortServiceName + ".exe");
+                    System.Diagnostics.Process.Start(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(this.GetType()).Location) + System.IO.Path.DirectorySeparatorChar + PortMonitor.PortServiceName + ".exe");
                     System.Threading.Thread.Sleep(PortMonitor.ProcessBeginWait);
                 }
             }
