@@ -925,9 +925,12 @@ namespace DALRATIX
 
         #region Page mode commands
 
-        /// <summary>Text in page mode: the commands of the data laid out by DoRotateText; width returns the widest line.</summary>
+        /// <summary>
+        /// Text laid out by DoRotateText, in page mode (pageMode) or turned by 90 degrees for
+        /// RotatePrint; width returns the widest line.
+        /// </summary>
         protected ErrorInfo GetPageModePrintNormalCommand(ref byte[] prnCmd, ref uint prnCmdSize, ref uint width, PrinterStation station,
-            string data, PrinterStateInfo printerStateInfo, bool checkForSupport, GetQRCodeWidth getQRCodeWidth, ref uint qrcodeWidthListRemoveCnt)
+            string data, PrinterStateInfo printerStateInfo, bool pageMode, GetQRCodeWidth getQRCodeWidth, ref uint qrcodeWidthListRemoveCnt)
         {
             ErrorInfo errorInfo = new ErrorInfo();
             byte[] dataBytes;
@@ -949,13 +952,13 @@ namespace DALRATIX
                 errorInfo.errorCode = ErrorCode.Illegal;
                 return errorInfo;
             }
-            errorInfo = DoValidateData(station, dataBytes, ref cmd, ref cmdSize, checkForSupport, (uint)dataBytes.Length, printerStateInfo, true,
+            errorInfo = DoValidateData(station, dataBytes, ref cmd, ref cmdSize, false, (uint)dataBytes.Length, printerStateInfo, pageMode,
                 getQRCodeWidth, ref qrcodeWidthListRemoveCnt);
             if (errorInfo.errorCode != ErrorCode.Success || cmd == null)
             {
                 return errorInfo;
             }
-            errorInfo = DoRotateText(cmd, cmdSize, ref maxLineWidth, ref prnCmd, ref prnCmdSize, printerStateInfo, true, 0);
+            errorInfo = DoRotateText(cmd, cmdSize, ref maxLineWidth, ref prnCmd, ref prnCmdSize, printerStateInfo, pageMode, 0);
             width = maxLineWidth;
             return errorInfo;
         }
@@ -963,16 +966,16 @@ namespace DALRATIX
         /// <summary>A barcode in page mode; width and height return its size in dots.</summary>
         protected ErrorInfo GetPageModePrintBarcodeCommand(ref byte[] prnCmd, ref uint prnCmdSize, ref uint width, ref uint height, ref byte moduleWidth,
             PrinterStation station, string data, BarCodeSymbology symbology, int barHeight, int barWidth, int alignment,
-            BarCodeTextPosition textPosition, PrinterStateInfo printerStateInfo, bool isNoPageModeData, uint areaWidth, bool checkForSupport)
+            BarCodeTextPosition textPosition, PrinterStateInfo printerStateInfo, bool isNoPageModeData, uint areaWidth, bool pageMode)
         {
             return GetPrintBarCodeCommand(station, data, symbology, barHeight, barWidth, alignment, textPosition,
-                ref prnCmd, ref prnCmdSize, ref width, ref height, ref moduleWidth, false, printerStateInfo, true);
+                ref prnCmd, ref prnCmdSize, ref width, ref height, ref moduleWidth, false, printerStateInfo, pageMode);
         }
 
         /// <summary>A bitmap (file or memory) in page mode; width returns its width in dots.</summary>
         protected ErrorInfo GetPageModePrintBitmapCommand(ref byte[] prnCmd, ref uint prnCmdSize, ref uint width, PrinterStation station,
             string fileName, Bitmap bitmap, int bitmapWidth, int alignment, PrinterStateInfo printerStateInfo, bool memoryBitmap,
-            uint areaWidth, bool checkForSupport)
+            uint areaWidth, bool pageMode)
         {
             ErrorInfo errorInfo = new ErrorInfo();
             Bitmap source = bitmap;
@@ -1011,7 +1014,7 @@ namespace DALRATIX
                     PrintNormalOperation op = (PrintNormalOperation)o;
                     PrinterStateInfo state = new PrinterStateInfo(op.State);
                     pageState = pageState ?? state;
-                    errorInfo = GetPageModePrintNormalCommand(ref cmd, ref cmdSize, ref width, op.Station, op.Data, state, false,
+                    errorInfo = GetPageModePrintNormalCommand(ref cmd, ref cmdSize, ref width, op.Station, op.Data, state, true,
                         GetQRCodeWidth.GetAndDelete, ref qrcodeWidthListRemoveCnt);
                 }
                 else if (o is PrintBarCodeOperation)
@@ -1028,7 +1031,7 @@ namespace DALRATIX
                         qrcodeWidthListRemoveCnt++;
                     }
                     errorInfo = GetPageModePrintBarcodeCommand(ref cmd, ref cmdSize, ref width, ref height, ref moduleWidth, op.Station, op.Data,
-                        op.Symbology, op.Height, op.Width, op.Alignment, op.TextPosition, state, isNoPageModeData, 0, false);
+                        op.Symbology, op.Height, op.Width, op.Alignment, op.TextPosition, state, isNoPageModeData, 0, true);
                 }
                 else if (o is PrintBitmapOperation)
                 {
@@ -1036,7 +1039,7 @@ namespace DALRATIX
                     PrinterStateInfo state = new PrinterStateInfo(op.State);
                     pageState = pageState ?? state;
                     errorInfo = GetPageModePrintBitmapCommand(ref cmd, ref cmdSize, ref width, op.Station, op.FileName, null, op.Width, op.Alignment,
-                        state, false, 0, false);
+                        state, false, 0, true);
                 }
                 else if (o is PrintMemoryBitmapOperation)
                 {
@@ -1044,7 +1047,7 @@ namespace DALRATIX
                     PrinterStateInfo state = new PrinterStateInfo(op.State);
                     pageState = pageState ?? state;
                     errorInfo = GetPageModePrintBitmapCommand(ref cmd, ref cmdSize, ref width, op.Station, "", op.Bitmap, op.Width, op.Alignment,
-                        state, true, 0, false);
+                        state, true, 0, true);
                 }
                 if (errorInfo.errorCode != ErrorCode.Success)
                 {

@@ -31,7 +31,13 @@ namespace Microsoft.PointOfService.BaseServiceObjects
 
         protected override CommonProperties CreateProperties()
         {
-            return new PrinterProperties();
+            PrinterProperties printerProperties = new PrinterProperties();
+            printerProperties.StatusChanged = status =>
+            {
+                if (printerProperties.DeviceEnabled)
+                    QueueEvent(new StatusUpdateEventArgs(status));
+            };
+            return printerProperties;
         }
 
         protected new PrinterProperties Properties { get { return (PrinterProperties)BaseProperties; } }
@@ -501,6 +507,49 @@ namespace Microsoft.PointOfService.BaseServiceObjects
         public int PageModeHorizontalPosition { get { return pagemodehorizontalposition; } set { pagemodehorizontalposition = value; } }
         public int PageModeVerticalPosition { get { return pagemodeverticalposition; } set { pagemodeverticalposition = value; } }
         public int OutputId;
+
+        // The printer's state: a change raises its StatusUpdate (cover 11/12, paper 24/25/26, power
+        // 2001-2004 while PowerNotify is on) through the base that made this object.
+        internal Action<int> StatusChanged;
+        private bool coverOpen;
+        private bool recEmpty;
+        private bool recNearEnd;
+
+        public bool CoverOpen
+        {
+            get { return coverOpen; }
+            set { if (coverOpen != value) { coverOpen = value; Raise(value ? 11 : 12); } }
+        }
+
+        public bool RecEmpty
+        {
+            get { return recEmpty; }
+            set { if (recEmpty != value) { recEmpty = value; Raise(value ? 24 : (recNearEnd ? 25 : 26)); } }
+        }
+
+        public bool RecNearEnd
+        {
+            get { return recNearEnd; }
+            set { if (recNearEnd != value) { recNearEnd = value; if (!recEmpty) Raise(value ? 25 : 26); } }
+        }
+
+        public new PowerState PowerState
+        {
+            get { return base.PowerState; }
+            set
+            {
+                if (base.PowerState != value)
+                {
+                    base.PowerState = value;
+                    if (PowerNotify == PowerNotification.Enabled && value != PowerState.Unknown) Raise((int)value);
+                }
+            }
+        }
+
+        private void Raise(int status)
+        {
+            if (StatusChanged != null) StatusChanged(status);
+        }
         public bool AsyncMode;
         public CharacterSetCapability CapCharacterSet;
         public bool CapConcurrentJrnRec;
@@ -566,7 +615,6 @@ namespace Microsoft.PointOfService.BaseServiceObjects
         public PrinterCartridgeNotify CartridgeNotify;
         public int CharacterSet;
         public int[] CharacterSetList;
-        public bool CoverOpen;
         public PrinterErrorLevel ErrorLevel;
         public PrinterStation ErrorStation;
         public string ErrorString;
@@ -593,7 +641,6 @@ namespace Microsoft.PointOfService.BaseServiceObjects
         public Rotation[] RecBitmapRotationList;
         public PrinterCartridgeStates RecCartridgeState;
         public PrinterColors RecCurrentCartridge;
-        public bool RecEmpty;
         public bool RecLetterQuality;
         public int RecLineChars;
         public int[] RecLineCharsList;
@@ -601,7 +648,6 @@ namespace Microsoft.PointOfService.BaseServiceObjects
         public int RecLineSpacing;
         public int RecLinesToPaperCut;
         public int RecLineWidth;
-        public bool RecNearEnd;
         public int RecSidewaysMaxChars;
         public int RecSidewaysMaxLines;
         public Rotation RotateSpecial;
