@@ -234,6 +234,7 @@ namespace ConfigurationUtility
 
         public void ParentClose()
         {
+            FormParent.Enabled = true;
             FormParent.Close();
         }
 

@@ -1018,6 +1018,7 @@ namespace ConfigurationUtility
         }
         public void ParentClose()
         {
+            FormParent.Enabled = true;
             FormParent.Close();
         }
 

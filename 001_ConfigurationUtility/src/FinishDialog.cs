@@ -141,6 +141,7 @@ namespace ConfigurationUtility
 
         public void ParentClose()
         {
+            FormParent.Enabled = true;
             FormParent.Close();
         }
 

@@ -50,7 +50,7 @@ namespace ConfigurationUtility
             this.btnBack.Location = new System.Drawing.Point(392, 312);
             this.btnBack.Name = "btnBack";
             this.btnBack.Size = new System.Drawing.Size(88, 23);
-            this.btnBack.TabIndex = 1;
+            this.btnBack.TabIndex = 2;
             this.btnBack.Text = "< &Back";
             this.btnBack.UseVisualStyleBackColor = true;
             this.btnBack.Click += new System.EventHandler(this.btnBack_Click);
@@ -61,7 +61,7 @@ namespace ConfigurationUtility
             this.btnFinish.Location = new System.Drawing.Point(480, 312);
             this.btnFinish.Name = "btnFinish";
             this.btnFinish.Size = new System.Drawing.Size(88, 23);
-            this.btnFinish.TabIndex = 2;
+            this.btnFinish.TabIndex = 1;
             this.btnFinish.Text = "&Finish";
             this.btnFinish.UseVisualStyleBackColor = true;
             this.btnFinish.Click += new System.EventHandler(this.btnFinish_Click);

@@ -731,8 +731,10 @@ namespace ConfigurationUtility
 		public void ParentClose()
 		{
 			if(PrintWizard){
+				FormParentC.Enabled = true;
 				FormParentC.Close();
 			}else{
+				FormParentN.Enabled = true;
 				FormParentN.Close();
 			}
 		}

@@ -331,6 +331,7 @@ namespace ConfigurationUtility
 
 		public void ParentClose()
 		{
+			FormParent.Enabled = true;
 			FormParent.Close();
 		}
 

@@ -1226,6 +1226,7 @@ namespace ConfigurationUtility
         /// </summary>
         public void ParentClose()
         {
+            FormParent.Enabled = true;
             FormParent.Close();
         }
 

@@ -270,6 +270,7 @@ namespace ConfigurationUtility
 
         public void ParentClose()
         {
+            FormParent.Enabled = true;
             FormParent.Close();
         }
 

@@ -566,6 +566,7 @@ namespace ConfigurationUtility
 
         public void ParentClose()
         {
+            FormParent.Enabled = true;
             FormParent.Close();
         }
 

@@ -184,6 +184,7 @@ namespace ConfigurationUtility
 
         public void ParentClose()
         {
+            FormParent.Enabled = true;
             FormParent.Close();
         }
 
