@@ -600,7 +600,7 @@ namespace PortService
                             }
                             else if (type == PortType.COM)
                             {
-                                porthandle = CreateFile(e.PortName,
+                                porthandle = CreateFile(@"\\.\" + e.PortName.TrimEnd(':'),
                                                  ((uint)DesiredAccess.GENERIC_READ |
                                                   (uint)DesiredAccess.GENERIC_WRITE),
                                                  0,
@@ -4034,7 +4034,10 @@ namespace PortService
                                 Logput(eventLog, TraceLogLevel.FATAL, DllName, ClassName, "StatusThreadNet" + statusThreadArgs.SocketId, ex.StackTrace);
                             }
                         }
-                        StatusResponseSizeDictionary[statusThreadArgs.SocketId] = StatusResponseSize;
+                        if (sent != 0 || StatusResponseSize != 0)
+                        {
+                            StatusResponseSizeDictionary[statusThreadArgs.SocketId] = StatusResponseSize;
+                        }
                     }
                     catch (Exception ex)
                     {

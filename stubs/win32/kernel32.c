@@ -7,7 +7,8 @@
  *    GetCommState, SetCommState, GetCommTimeouts, SetCommTimeouts: a port name (\\.\COM1,
  *    LPT1, USB001, a USB symbolic name \\?\usb#...) opens the device file or pseudo-terminal of
  *    that name in the folder named by POSSUITE_PORTS (default /tmp/possuite-ports); a name
- *    starting with '/' is opened as given. A terminal is put in raw mode; the DCB acts on it.
+ *    starting with '/' is opened as given, and so is a bare COM10 or higher (a file in the current
+ *    folder, as on Windows). A terminal is put in raw mode; the DCB acts on it.
  *  - RtlZeroMemory.
  *  - LoadLibrary, GetProcAddress, FreeLibrary: dlopen/dlsym/dlclose; for "dir\X.dll" Mono's
  *    name "dir/libX.dll.so" is tried too.
@@ -307,7 +308,10 @@ void *CreateFile(const char *name, uint32_t access, uint32_t share, void *securi
         errno = ERROR_FILE_NOT_FOUND;
         return (void *)(intptr_t)-1;
     }
-    if (name[0] == '/') {
+    if (name[0] == '/' || ((!strncasecmp(name, "COM", 3) || !strncasecmp(name, "LPT", 3)) &&
+                           isdigit((unsigned char)name[3]) && isdigit((unsigned char)name[4]))) {
+        /* Without \\.\ only COM1-COM9 and LPT1-LPT9 name devices: "COM10" is a file in the
+           current folder, as on Windows. */
         snprintf(path, sizeof path, "%s", name);
     } else {
         if (strncmp(name, "\\\\.\\", 4) == 0 || strncmp(name, "\\\\?\\", 4) == 0) name += 4;
@@ -608,8 +612,7 @@ int GetCommState(void *h, DCB *d)
         errno = p ? ERROR_INVALID_PARAMETER : ERROR_INVALID_HANDLE;
         return 0;
     }
-    *d = p->dcb;
-    if (p->tty) dcb_from_termios((int)(intptr_t)h, d);
+    *d = p->dcb; /* as last set; a pseudo-terminal keeps no byte size or parity of its own */
     errno = 0;
     return 1;
 }
