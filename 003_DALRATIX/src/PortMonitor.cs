@@ -1867,7 +1867,7 @@ namespace DALRATIX
                     try
                     {
                         // パスに指定したパスが正しくないときに　System.Runtime.Remoting.RemotingException
-                        RemotingConfiguration.RegisterWellKnownServiceType(typeof(PortServiceRemote.PortServiceRemoteObject), ipcClientUri.ToString(), System.Runtime.Remoting.WellKnownObjectMode.Singleton);
+                        if (!RemotingConfiguration.GetRegisteredWellKnownServiceTypes().Any(t => t.ObjectUri == ipcClientUri.ToString())) RemotingConfiguration.RegisterWellKnownServiceType(typeof(PortServiceRemote.PortServiceRemoteObject), ipcClientUri.ToString(), System.Runtime.Remoting.WellKnownObjectMode.Singleton);
                         break;
                     }
                     catch (Exception ex)
@@ -3662,7 +3662,7 @@ namespace DALRATIX
         }
         /// <summary>
         /// Starts the port service executable from this assembly's folder when no process with that
-        /// name is running (under Mono, whose processes all go by mono-sgen, none with PortService.exe loaded), then
+        /// name is running (under Mono, whose processes all go by mono-sgen, none with PortService.exe on its command line), then
         /// waits 1000 ms for it to come up. Errors are only logged, so the
         /// remoting call that follows is what fails.
         /// </summary>
@@ -3670,7 +3670,7 @@ namespace DALRATIX
         {
             try
             {
-                if (System.Diagnostics.Process.GetProcessesByName(PortServiceName).Length.CompareTo(0) == 0 && !System.Diagnostics.Process.GetProcessesByName("mono-sgen").Any(p => p.Modules.Cast<System.Diagnostics.ProcessModule>().Any(m => m.ModuleName == PortServiceName + ".exe")))
+                if (System.Diagnostics.Process.GetProcessesByName(PortServiceName).Length.CompareTo(0) == 0 && !System.Diagnostics.Process.GetProcessesByName("mono-sgen").Any(p => { try { return System.IO.File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains(PortServiceName + ".exe"); } catch { return false; } }))
                 {
                     //"PortService"の取得（起動していない時のみ起動）
                     eventLog.Logput(PriraVex.TraceLogLevel.DeviceCalled, "DALRATIX.dll", ClassName, "ProcessAccessStart", "PortService Start");
