@@ -266,49 +266,6 @@ namespace DALRATIX
     }
 
 
-#if PRINTER_CLASSES_LEFT_OUT
-    // Stands in for DALRATIX.cs's ThermalCDStatusObjectCommand while the printer classes are left out.
-    /// <summary>
-    /// Drawer status from the printer's status word: bit 0x4 is the drawer connector's pin 3
-    /// (high when set). Pin3 1 means the drawer is open while pin 3 is high, 0 while it is low.
-    /// Nothing is reported while the printer is off line (bit 0x8) or when CapStatus is false.
-    /// </summary>
-    public class ThermalCDStatusObjectCommand : StatusObject
-    {
-        public int Pin3;
-        public bool CapStatus;
-
-        public ThermalCDStatusObjectCommand()
-        {
-            this.ASBFlag = true;
-            ResetAllStatus();
-        }
-
-        public override bool SetStatusString(UInt32 asbData, UInt32 respSize, ref bool writeASB)
-        {
-            if ((asbData & 0x8) != 0 || (asbData == 0 && (respSize == 592 || respSize == 768 || respSize == 65536)))
-            {
-                return base.SetStatusString(asbData, respSize, ref writeASB);
-            }
-
-            int newCashDrawerStatusCode = (((asbData & 0x4) != 0) == (Pin3 == 1)) ? StatusCodes.StatusOpen : StatusCodes.StatusClosed;
-            if (CapStatus && newCashDrawerStatusCode != CashDrawerStatusCode)
-                if (this.SetDeviceStatusCashDrawerStatus(newCashDrawerStatusCode))
-                    CashDrawerStatusCode = newCashDrawerStatusCode;
-            return true;
-        }
-
-        /// <summary>
-        /// Sets a starting code no status equals, so the next status word reports the drawer again.
-        /// </summary>
-        public void ResetAllStatus()
-        {
-            this.CashDrawerStatusCode = -1;
-        }
-    }
-#endif
-
-
     /// <summary>
     /// Holds the state of one communication port that device objects share. NumberOfObjectsAttached
     /// and PMStatusObjList record which objects use the port, and the two events drive the stop
