@@ -5,8 +5,9 @@ using System.Windows.Forms;
 namespace ConfigurationUtility
 {
     /// <summary>
-    /// Last page of the Add New Printer Wizard. Finish sets OK, which each page hands up the chain in its
-    /// FormClosing, so the main window adds the printer and its drawers. Opened by AddCashDrawer (no drawer), FirstDrawerSettings (one) or SecondDrawerSettings (two).
+    /// Last page of the Add New Printer Wizard. Finish sets OK, which each page hands up the chain
+    /// in its FormClosing, so the main window adds the printer and its drawers. Opened by
+    /// AddCashDrawer (no drawer), FirstDrawerSettings (one) or SecondDrawerSettings (two).
     /// </summary>
     public partial class FinishDialog : Form
     {
@@ -151,8 +152,8 @@ namespace ConfigurationUtility
         }
 
         /// <summary>
-        /// An OK result passes the data and OK to the parent. Every close except Back
-        /// also closes the parent, which ends the wizard.
+        /// An OK result passes the data and OK to the parent. Every close except Back also closes
+        /// the parent, which ends the wizard.
         /// </summary>
         private void FinishDialog_FormClosing(object sender, FormClosingEventArgs e)
         {

@@ -5,8 +5,9 @@ using System.Windows.Forms;
 namespace ConfigurationUtility
 {
     /// <summary>
-    /// Last page of the Add New Cash Drawer Wizard. Finish sets OK, which each page hands up the chain in its
-    /// FormClosing, so the main window adds the drawers. Opened by AddNewDrawer (no drawer), FirstDrawerSettings (one) or SecondDrawerSettings (two).
+    /// Last page of the Add New Cash Drawer Wizard. Finish sets OK, which each page hands up the chain
+    /// in its FormClosing, so the main window adds the drawers. Opened by
+    /// AddNewDrawer (no drawer), FirstDrawerSettings (one) or SecondDrawerSettings (two).
     /// </summary>
     public partial class FinishDrawer : Form
     {
@@ -151,8 +152,9 @@ namespace ConfigurationUtility
         }
 
         /// <summary>
-        /// An OK result passes the data and OK to the parent; AddNewDrawer has no closing handler of its own, so its result is set here. Every close except Back
-        /// also closes the parent, which ends the wizard.
+        /// An OK result passes the data and OK to the parent; AddNewDrawer has no closing handler
+        /// of its own, so its result is set here. Every close except Back also closes the parent,
+        /// which ends the wizard.
         /// </summary>
         private void FinishDrawer_FormClosing(object sender, FormClosingEventArgs e)
         {
