@@ -3,7 +3,8 @@
  * dllmap.config points Mono's winspool.drv imports here.
  *  - EnumPortsA: the ports this machine offers are the device files and pseudo-terminals in the
  *    port folder the kernel32 stand-in opens them from (POSSUITE_PORTS, default
- *    /tmp/possuite-ports); COM and LPT names get the colon Windows shows ("COM1:").
+ *    /tmp/possuite-ports); COM and LPT names get the colon Windows shows ("COM1:"). USB
+ *    device names (\\?\usb#vid_...#..., with '#') are devices, not spooler ports, and are left out.
  *  - OpenPrinter, GetPrinter, SetPrinter (level 2), ClosePrinter: the printers are the keys a
  *    Windows install keeps under HKLM\SYSTEM\CurrentControlSet\Control\Print\Printers, read
  *    from Mono's registry files (MONO_REGISTRY_PATH, default /etc/mono/registry): values
@@ -64,7 +65,7 @@ int EnumPortsA(const char *server, uint32_t level, uint8_t *buf, uint32_t size,
     }
     n = scandir(dir && *dir ? dir : "/tmp/possuite-ports", &names, NULL, by_name);
     for (i = 0; i < n; i++) {
-        if (names[i]->d_name[0] == '.') continue;
+        if (names[i]->d_name[0] == '.' || strchr(names[i]->d_name, '#')) continue;
         count++;
         total += rec + strlen(names[i]->d_name) + 2 + (level == 2 ? 2 * sizeof "Local Port" : 0);
     }
@@ -81,7 +82,7 @@ int EnumPortsA(const char *server, uint32_t level, uint8_t *buf, uint32_t size,
     for (i = 0; i < n; i++) {
         const char *name = names[i]->d_name;
         char *port = strings;
-        if (name[0] != '.') {
+        if (name[0] != '.' && !strchr(name, '#')) {
             strings += sprintf(strings, "%s%s", name,
                                (!strncasecmp(name, "COM", 3) || !strncasecmp(name, "LPT", 3)) ? ":" : "") + 1;
             if (level == 1) {
