@@ -64,9 +64,13 @@ public class PortServiceLocalPortTests : IDisposable
             ChannelServices.RegisterChannel(new IpcClientChannel(properties, new BinaryClientFormatterSinkProvider()), false);
         }
         remote = (PortServiceRemoteObject)Activator.GetObject(typeof(PortServiceRemoteObject), "ipc://PortService/PortServiceUri");
+        byte[] none = null;
+        uint size = 0;
+        int error = 0;
         for (int i = 0; i < 50; i++)
         {
-            try { remote.PSNetIcmPing("127.0.0.1"); return; }
+            // Answers false for a port that is not open, once the service is up.
+            try { remote.PSGetStatusResponse(IntPtr.Zero, ref none, ref size, ref error, ref error, false); return; }
             catch (Exception) { Thread.Sleep(200); }
         }
     }
