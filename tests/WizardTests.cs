@@ -131,6 +131,12 @@ public class WizardTests : IDisposable
             .Invoke(o, new object[] { o, EventArgs.Empty });
     }
 
+    /// <summary>Clicks the button as the user would, so its DialogResult is set as well.</summary>
+    private static void Click(Form f, string button)
+    {
+        Get<Button>(f, button).PerformClick();
+    }
+
     private static void Text(Form f, string box, string text)
     {
         Get<TextBox>(f, box).Text = text;
@@ -218,7 +224,7 @@ public class WizardTests : IDisposable
                 Drawers("AddCashDrawer", "rdTwoDrawer");
                 On("FirstDrawerSettings", f => { Text(f, "txtLogicalName", "NetDrawer1"); Call(f, "btnNext_Click"); });
                 On("SecondDrawerSettings", f => { Text(f, "txtLogicalName", "NetDrawer2"); Call(f, "btnNext_Click"); });
-                On("FinishDialog", f => Call(f, "btnFinish_Click"));
+                On("FinishDialog", f => Click(f, "btnFinish"));
 
                 form.addPrinterAToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();
@@ -253,7 +259,7 @@ public class WizardTests : IDisposable
                 Get<TreeView>(form, "tree").SelectedNode = Node(form, "Printer1");
                 Drawers("AddNewDrawer", "rdOneDrawer");
                 On("FirstDrawerSettings", f => { Text(f, "txtLogicalName", "Drawer9"); Call(f, "btnNext_Click"); });
-                On("FinishDrawer", f => Call(f, "btnFinish_Click"));
+                On("FinishDrawer", f => Click(f, "btnFinish"));
 
                 form.addCashDrawerToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();
@@ -293,8 +299,8 @@ public class WizardTests : IDisposable
                 On("FinishDialog", first =>
                 {
                     On("FirstDrawerSettings", f => Call(f, "btnNext_Click"));
-                    On("FinishDialog", f => Call(f, "btnFinish_Click"), first);
-                    Call(first, "btnBack_Click");
+                    On("FinishDialog", f => Click(f, "btnFinish"), first);
+                    Click(first, "btnBack");
                 });
 
                 form.addPrinterAToolStripMenuItem_Click(form, EventArgs.Empty);
@@ -323,7 +329,7 @@ public class WizardTests : IDisposable
             {
                 PrinterPages("UsbPrinter", "USB001");
                 Drawers("AddCashDrawer", "rdNoDrawer");
-                On("FinishDialog", f => Call(f, "btnFinish_Click"));
+                On("FinishDialog", f => Click(f, "btnFinish"));
 
                 form.addPrinterAToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();
@@ -349,7 +355,7 @@ public class WizardTests : IDisposable
             {
                 Get<TreeView>(form, "tree").SelectedNode = Node(form, "Printer1");
                 Drawers("AddNewDrawer", "rdNoDrawer");
-                On("FinishDrawer", f => Call(f, "btnFinish_Click"));
+                On("FinishDrawer", f => Click(f, "btnFinish"));
                 form.addCashDrawerToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();
                 Assert.Empty(form.POSDevice.DrawerList);
@@ -358,7 +364,7 @@ public class WizardTests : IDisposable
                 Drawers("AddNewDrawer", "rdTwoDrawer");
                 On("FirstDrawerSettings", f => Call(f, "btnNext_Click"));
                 On("SecondDrawerSettings", f => Call(f, "btnNext_Click"));
-                On("FinishDrawer", f => Call(f, "btnFinish_Click"));
+                On("FinishDrawer", f => Click(f, "btnFinish"));
                 form.addCashDrawerToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();
 
@@ -381,14 +387,14 @@ public class WizardTests : IDisposable
             {
                 PrinterPages("Cancelled", "LPT1:");
                 Drawers("AddCashDrawer", "rdNoDrawer");
-                On("FinishDialog", f => Call(f, "btnCancel_Click"));
+                On("FinishDialog", f => Click(f, "btnCancel"));
                 form.addPrinterAToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();
 
                 Get<TreeView>(form, "tree").SelectedNode = Node(form, "Printer1");
                 Drawers("AddNewDrawer", "rdOneDrawer");
                 On("FirstDrawerSettings", f => Call(f, "btnNext_Click"));
-                On("FinishDrawer", f => Call(f, "btnCancel_Click"));
+                On("FinishDrawer", f => Click(f, "btnCancel"));
                 form.addCashDrawerToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();
 
@@ -430,7 +436,7 @@ public class WizardTests : IDisposable
                     Text(f, "txtLogicalName", "Printer2");
                     Call(f, "btnNext_Click");
                     Assert.True(f.Visible);
-                    Call(f, "btnCancel_Click");
+                    Click(f, "btnCancel");
                 });
                 form.addPrinterAToolStripMenuItem_Click(form, EventArgs.Empty);
                 Check();

@@ -436,7 +436,7 @@ namespace ConfigurationUtility
             // 
             // btnBack
             // 
-            this.btnBack.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnBack.DialogResult = System.Windows.Forms.DialogResult.None;
             this.btnBack.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.btnBack.Location = new System.Drawing.Point(392, 312);
             this.btnBack.Name = "btnBack";
@@ -1029,8 +1029,8 @@ namespace ConfigurationUtility
 
         private void DetailSettings_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // None of this form's buttons set DialogResult to OK (Back and Cancel set Cancel, Next
-            // sets none). Results therefore reach FormParent only when OK is set from elsewhere.
+            // None of this form's buttons set DialogResult to OK (Cancel sets Cancel, Back and Next
+            // set none). Results therefore reach FormParent only when OK is set from elsewhere.
             if (DialogResult == DialogResult.OK)
             {
                 // submit OK to main from

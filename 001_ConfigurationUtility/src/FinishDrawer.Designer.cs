@@ -45,7 +45,6 @@ namespace ConfigurationUtility
             // 
             // btnBack
             // 
-            this.btnBack.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnBack.Font = new System.Drawing.Font("Tahoma", 8.25F);
             this.btnBack.Location = new System.Drawing.Point(392, 312);
             this.btnBack.Name = "btnBack";

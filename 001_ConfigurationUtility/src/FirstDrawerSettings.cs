@@ -238,7 +238,7 @@ namespace ConfigurationUtility
 			// 
 			// btnBack
 			// 
-			this.btnBack.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.btnBack.DialogResult = System.Windows.Forms.DialogResult.None;
 			this.btnBack.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
 			this.btnBack.Location = new System.Drawing.Point(392, 312);
 			this.btnBack.Name = "btnBack";
@@ -478,8 +478,8 @@ namespace ConfigurationUtility
 					MessageBox.Show("Error - Empty device name is not acceptable", "Configuration Utility", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
 				txtLogicalName.Focus();
-				// btnBack carries DialogResult.Cancel, which would close a modal form; None keeps
-				// the page open until the name is fixed.
+				// None keeps the page open until the name is fixed (btnBack carries no
+				// DialogResult of its own).
 				this.DialogResult = DialogResult.None;
 			}
 			else

@@ -121,7 +121,7 @@ namespace ConfigurationUtility
 			// 
 			// btnBack
 			// 
-			btnBack.DialogResult = DialogResult.Cancel;
+			btnBack.DialogResult = DialogResult.None;
 			btnBack.Font = new Font("Tahoma", 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
 			btnBack.Location = new Point(392, 312);
 			btnBack.Name = "btnBack";

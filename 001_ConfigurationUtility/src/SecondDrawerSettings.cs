@@ -285,9 +285,8 @@ namespace ConfigurationUtility
                         break;
                 }
                 txtLogicalName.Focus();
-                // Back carries DialogResult.Cancel in the designer, which would close the modal
-                // form. Resetting it to None keeps the page open so the name can be fixed. Next
-                // has no DialogResult, so its empty-name branch needs no reset.
+                // None keeps the page open so the name can be fixed; neither Back nor Next carries
+                // a DialogResult in the designer.
                 this.DialogResult = DialogResult.None;
             }
             else
