@@ -396,7 +396,7 @@ namespace DALRATIX
             eventLog.Logput(TraceLogLevel.RES, AssemblyName, ClassName, "Claim", "ErrorCode:Success(0),Extended:0");
         }
 
-        /// <summary>Disables, releases and closes the port, then closes the device.</summary>
+        /// <summary>Disables, releases and closes the port, closes the device, then its channel to PortService.</summary>
         public override void Close()
         {
             eventLog.Logput(TraceLogLevel.DBG, AssemblyName, ClassName, "Close", "");
@@ -417,6 +417,8 @@ namespace DALRATIX
             }
 
             base.Close();
+            // The channel is named after the device, so the next Open can register it again.
+            portMonitor.PMUnRegisterChannel();
             eventLog.Logput(TraceLogLevel.RES, AssemblyName, ClassName, "Close", "ErrorCode:Success(0),Extended:0");
         }
 

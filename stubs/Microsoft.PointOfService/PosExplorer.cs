@@ -152,14 +152,16 @@ namespace Microsoft.PointOfService
             {
                 throw new PosLibraryException("The device has no Service property");
             }
-            if (File.Exists(service))
-            {
-                return service;
-            }
+            // The '/' form first: under MONO_IOMAP=all the '\\' form exists too, but the runtime then
+            // finds no DALRATIX.dll.config beside it (the dllmap of the Windows DLL stand-ins).
             string unixPath = service.Replace('\\', '/');
             if (File.Exists(unixPath))
             {
                 return unixPath;
+            }
+            if (File.Exists(service))
+            {
+                return service;
             }
             string beside = Path.Combine(Path.GetDirectoryName(typeof(PosExplorer).Assembly.Location), Path.GetFileName(unixPath));
             if (File.Exists(beside))
