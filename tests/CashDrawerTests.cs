@@ -107,13 +107,26 @@ public class CashDrawerTests : IDisposable
             "<Property Name=\"IP_Addr\" Value=\"" + ipAddress + "\" />" +
             "<Property Name=\"PortNo\" Value=\"" + port + "\" />" +
             "<Property Name=\"PingCheck\" Value=\"1\" />" +
-            "<Property Name=\"StatusBackInterval\" Value=\"200\" />" +
+            "<Property Name=\"StatusBackInterval\" Value=\"900\" />" +
             "<Property Name=\"OnTime\" Value=\"10\" />" +
             "<Property Name=\"CapStatus\" Value=\"" + capStatus + "\" />" +
             "<Property Name=\"Pin3\" Value=\"1\" />" +
             "</Device></ServiceObject></PointOfServiceConfig>");
         PosExplorer explorer = new PosExplorer();
         return (CashDrawer)explorer.CreateInstance(explorer.GetDevice("CashDrawer", "TestDrawer"));
+    }
+
+    // Close, bounded: should PortService stop answering, ending it lets the call return.
+    void Close(CashDrawer drawer)
+    {
+        Thread close = new Thread(() => { try { drawer.Close(); } catch (Exception) { } });
+        close.Start();
+        if (!close.Join(30000))
+        {
+            service?.Kill();
+            close.Join(30000);
+            Assert.Fail("Close did not return");
+        }
     }
 
     byte[] Received() => File.Exists(PrinterFile) ? File.ReadAllBytes(PrinterFile) : new byte[0];
@@ -135,9 +148,9 @@ public class CashDrawerTests : IDisposable
         StartPrinter();
         StartPortService();
         CashDrawer drawer = CreateDrawer(serviceObject, "127.0.0.1");
+        drawer.Open();
         try
         {
-            drawer.Open();
             drawer.Claim(5000);
             drawer.DeviceEnabled = true;
             drawer.OpenDrawer();
@@ -158,7 +171,7 @@ public class CashDrawerTests : IDisposable
         }
         finally
         {
-            drawer.Close();
+            Close(drawer);
         }
     }
 
@@ -178,12 +191,12 @@ public class CashDrawerTests : IDisposable
         }
         finally
         {
-            drawer.Close();
+            Close(drawer);
         }
     }
 
     [Fact]
-    public void ClaimRefusesABadAddressAndAnUnreachablePrinter()
+    public void ClaimRefusesABadAddress()
     {
         StartPortService();
         // The space makes the ping fail at once, without a name lookup.
@@ -198,15 +211,20 @@ public class CashDrawerTests : IDisposable
         }
         finally
         {
-            drawer.Close();
+            Close(drawer);
         }
+    }
 
+    [Fact]
+    public void ClaimTimesOutWhenNoPrinterAnswers()
+    {
+        StartPortService();
         // 127.0.0.1 answers the ping, but nothing listens on the port.
         TcpListener free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
         port = ((IPEndPoint)free.LocalEndpoint).Port;
         free.Stop();
-        drawer = CreateDrawer("CTCashDrawer1", "127.0.0.1");
+        CashDrawer drawer = CreateDrawer("CTCashDrawer1", "127.0.0.1");
         drawer.Open();
         try
         {
@@ -216,7 +234,7 @@ public class CashDrawerTests : IDisposable
         }
         finally
         {
-            drawer.Close();
+            Close(drawer);
         }
     }
 
@@ -236,7 +254,7 @@ public class CashDrawerTests : IDisposable
         }
         finally
         {
-            drawer.Close();
+            Close(drawer);
         }
     }
 }
