@@ -18,6 +18,7 @@
 //   GS ( k ... 31 50 / 43 / 52  QR code: keeps the stored data length and module size and answers
 //                         the size request with 37 36 <width> 1F <height> 1F 30 NUL (dots, ASCII)
 //   DLE DC4 1 m t         drawer kick (10 14 01 m t): the drawer opens
+// The data of GS v 0 raster images and GS ( commands is passed over, not read as commands.
 // Power off drops the connections and stops listening until power on.
 //
 // State is set on standard input, one command a line, answered with the state:
@@ -56,6 +57,7 @@ namespace PrinterStandIn
             public NetworkStream Stream;
             public bool AutoStatus;
             public readonly List<byte> Pending = new List<byte>();
+            public long Skip;       // image or GS ( data bytes still to come, passed over
             public int QrLength;
             public int QrModule = 3;
         }
@@ -231,6 +233,13 @@ namespace PrinterStandIn
             int i = 0;
             while (i < p.Count)
             {
+                if (client.Skip > 0)
+                {
+                    int n0 = (int)Math.Min(client.Skip, p.Count - i);
+                    client.Skip -= n0;
+                    i += n0;
+                    continue;
+                }
                 byte b = p[i];
                 if (b != 0x10 && b != 0x1D)
                 {
@@ -293,6 +302,26 @@ namespace PrinterStandIn
                 {
                     Send(client, Identification(n));
                     i += 3;
+                }
+                else if (b == 0x1D && c == 0x76 && n == 0x30)
+                {
+                    // GS v 0 m xL xH yL yH: raster image of (xL + xH * 256) * (yL + yH * 256) bytes
+                    if (i + 7 >= p.Count)
+                    {
+                        break;
+                    }
+                    client.Skip = (p[i + 4] + p[i + 5] * 256L) * (p[i + 6] + p[i + 7] * 256L);
+                    i += 8;
+                }
+                else if (b == 0x1D && c == 0x28)
+                {
+                    // GS ( fn pL pH: pL + pH * 256 parameter bytes (QR codes, NV images...)
+                    if (i + 4 >= p.Count)
+                    {
+                        break;
+                    }
+                    client.Skip = p[i + 3] + p[i + 4] * 256L;
+                    i += 5;
                 }
                 else
                 {
