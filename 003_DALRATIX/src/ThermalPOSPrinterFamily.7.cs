@@ -94,7 +94,7 @@ namespace DALRATIX
                         return ei;
                     }
                 }
-                ConstManager.AppendChunk(ref cmd, ref cmdSize, AlignCommand(alignment, (int)barcodeWidth, lineWidth, printerStateInfo), 3);
+                ConstManager.AppendChunk(ref cmd, ref cmdSize, AlignCommand(alignment), 3);
                 byte[] store = { 0x1D, 0x28, 0x6B, (byte)((barcodeData.Length + 3) % 256), (byte)((barcodeData.Length + 3) / 256), 0x31, 0x50, 0x30 };
                 ConstManager.AppendChunk(ref cmd, ref cmdSize, store, (uint)store.Length);
                 ConstManager.AppendChunk(ref cmd, ref cmdSize, barcodeData, (uint)barcodeData.Length);
@@ -145,7 +145,7 @@ namespace DALRATIX
                 }
                 barcodeWidth = size;
                 barcodeHeight = (uint)dotsHeight;
-                ConstManager.AppendChunk(ref cmd, ref cmdSize, AlignCommand(alignment, (int)size, lineWidth, printerStateInfo), 3);
+                ConstManager.AppendChunk(ref cmd, ref cmdSize, AlignCommand(alignment), 3);
                 byte[] header = { 0x1D, 0x68, (byte)dotsHeight, 0x1D, 0x77, (byte)elemWidth, 0x1D, 0x48, hri, 0x1D, 0x6B, (byte)sym, (byte)barcodeData.Length };
                 ConstManager.AppendChunk(ref cmd, ref cmdSize, header, (uint)header.Length);
                 ConstManager.AppendChunk(ref cmd, ref cmdSize, barcodeData, (uint)barcodeData.Length);
@@ -161,8 +161,8 @@ namespace DALRATIX
             return ei;
         }
 
-        /// <summary>ESC a n for the alignment values (-1 left, -2 center, -3 right); a distance in MapMode units starts at the left.</summary>
-        private byte[] AlignCommand(int alignment, int objectWidth, int lineWidth, PrinterStateInfo printerStateInfo)
+        /// <summary>ESC a n for the alignment values (-1 left, -2 center, -3 right); a distance starts at the left.</summary>
+        private byte[] AlignCommand(int alignment)
         {
             switch (alignment)
             {
