@@ -225,9 +225,8 @@ public class PosPrinterTests : IDisposable
         Assert.Equal(ErrorCode.Illegal, unknown.ErrorCode);
     }
 
-    // The QR code's size is asked of the printer (GS ( k fn 82); its answer can be read first by
-    // PortService's status thread, for the reason given at StatisticsReportThePrinterAndRefuseUpdates.
-    [Fact(Skip = "PortService and PortMonitor need a lock shared between processes under Mono")]
+    // The QR code's size is asked of the printer (GS ( k fn 82) while PortService's status thread polls.
+    [Fact]
     public void PrintBarCodePrintsAQRCodeSizedByThePrinter()
     {
         PosPrinter p = EnabledPrinter();
@@ -399,9 +398,8 @@ public class PosPrinterTests : IDisposable
         Assert.Equal(-1, IndexOf(Received(), B("lost")));
     }
 
-    // The GS I replies are read by PortService's status thread first: it shares the socket with
-    // PortMonitor through a named mutex, which Mono does not share between processes.
-    [Fact(Skip = "PortService and PortMonitor need a lock shared between processes under Mono")]
+    // The GS I replies share the socket with PortService's status thread through the port's named lock.
+    [Fact]
     public void StatisticsReportThePrinterAndRefuseUpdates()
     {
         PosPrinter p = EnabledPrinter();

@@ -273,7 +273,7 @@ namespace DALRATIX
     /// </summary>
     public class PortSpecification
     {
-        public System.Threading.Mutex ReadWrite;
+        public PriraVex.NamedMutex ReadWrite;
         /// <summary>
         /// Lock object for the port record. It is created here so it is never null while the object
         /// is live.

@@ -40,7 +40,7 @@ namespace DALRATIX {
             uint strLenPtr = 0;
             byte[] TmpbuffRef = null;
             CheckCommon.PortType tpt = CheckCommon.PortType.ILLEGAL;
-            System.Threading.Mutex mutex = null;
+            PriraVex.NamedMutex mutex = null;
 
             if ((PrintData == null) || (PrintData.Data == null) ||
                 (PortRef.PortHandleId == IntPtr.Zero))
@@ -66,7 +66,7 @@ namespace DALRATIX {
 
                 // The mutex is named after the port handle, so every caller that uses the same
                 // handle, including other processes, sends and waits one at a time.
-                mutex = new System.Threading.Mutex(false, "_" + PortRef.PortHandleId.ToString());
+                mutex = new PriraVex.NamedMutex(false, "_" + PortRef.PortHandleId.ToString());
                 mutex.WaitOne();
                 try
                 {
@@ -231,7 +231,7 @@ namespace DALRATIX {
             else
             {
                 // 即捨てる
-                mutex = new System.Threading.Mutex(false, "_" + PortRef.PortHandleId.ToString());
+                mutex = new PriraVex.NamedMutex(false, "_" + PortRef.PortHandleId.ToString());
                 mutex.WaitOne();
                 try
                 {

@@ -57,7 +57,7 @@ namespace DALRATIX
         /// handle waits on the same lock. Read, write, close and the status threads all use
         /// whichever port was opened most recently.
         /// </summary>
-        public static System.Threading.Mutex ReadWrite = null;
+        public static PriraVex.NamedMutex ReadWrite = null;
         private const uint CHUNKSIZE = 64;
 
         private const int PortServiceException = -1;
@@ -253,7 +253,7 @@ namespace DALRATIX
 
                     // The mutex is named after the new socket id, so connect and set-option are
                     // serialised with every other user of that socket, including other processes.
-                    ReadWrite = new System.Threading.Mutex(false, portInfo.SocketId.ToString());
+                    ReadWrite = new PriraVex.NamedMutex(false, portInfo.SocketId.ToString());
                     ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
                     try
                     {
@@ -387,7 +387,7 @@ namespace DALRATIX
                         portInfo.RefID = newPort.NumberOfObjectsAttached;
                         portInfo.PortName = newPort.PortName;
 
-                        ReadWrite = new System.Threading.Mutex(false, newPort.PortId.ToString());
+                        ReadWrite = new PriraVex.NamedMutex(false, newPort.PortId.ToString());
 
                         //以下、USBの場合、初回読み取りを行っておく
                         if (type == CheckCommon.PortType.NoPnPUSB || type == CheckCommon.PortType.PnPUSB)
@@ -1170,8 +1170,8 @@ namespace DALRATIX
             // This local mutex hides the static one. It is opened by the name of this port's
             // handle, so it is the same system lock as the port's own mutex, whichever port was
             // opened last.
-            System.Threading.Mutex ReadWrite = null;
-            ReadWrite = new System.Threading.Mutex(false, portInfo.PortHandleId.ToString());
+            PriraVex.NamedMutex ReadWrite = null;
+            ReadWrite = new PriraVex.NamedMutex(false, portInfo.PortHandleId.ToString());
             ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
             try
             {
@@ -1190,8 +1190,8 @@ namespace DALRATIX
         }
         public bool PMSetPortProperties(PortInfo portInfo, PortServiceRemote.DCB dcb)
         {
-            System.Threading.Mutex ReadWrite = null;
-            ReadWrite = new System.Threading.Mutex(false, portInfo.PortHandleId.ToString());
+            PriraVex.NamedMutex ReadWrite = null;
+            ReadWrite = new PriraVex.NamedMutex(false, portInfo.PortHandleId.ToString());
             ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
             try
             {
@@ -1219,7 +1219,7 @@ namespace DALRATIX
             ErrorInfo errInfo = new ErrorInfo();
             bool result = false;
             PortSpecification nodePort = null;
-            System.Threading.Mutex ReadWrite = null;
+            PriraVex.NamedMutex ReadWrite = null;
 
             nodePort = SearchPortInQueue(portInfo);
             if (nodePort == null)
@@ -1250,7 +1250,7 @@ namespace DALRATIX
             }
             else
             {
-                ReadWrite = new System.Threading.Mutex(false, portInfo.PortHandleId.ToString());
+                ReadWrite = new PriraVex.NamedMutex(false, portInfo.PortHandleId.ToString());
                 ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
                 try
                 {
@@ -1281,7 +1281,7 @@ namespace DALRATIX
             ErrorInfo errInfo = new ErrorInfo();
             bool result = false;
             PortSpecification nodePort = null;
-            System.Threading.Mutex ReadWrite = null;
+            PriraVex.NamedMutex ReadWrite = null;
 
             nodePort = SearchPortInQueue(portInfo);
             if (nodePort == null)
@@ -1289,7 +1289,7 @@ namespace DALRATIX
                 errInfo.errorCode = ErrorCode.Failure;
                 return errInfo;
             }
-            ReadWrite = new System.Threading.Mutex(false, portInfo.PortHandleId.ToString());
+            ReadWrite = new PriraVex.NamedMutex(false, portInfo.PortHandleId.ToString());
             ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
             try
             {
@@ -1330,7 +1330,7 @@ namespace DALRATIX
             ErrorInfo errInfo = new ErrorInfo();
             bool result = false;
             PortSpecification nodePort = null;
-            System.Threading.Mutex ReadWrite = null;
+            PriraVex.NamedMutex ReadWrite = null;
             nodePort = SearchPortInQueue(portInfo);
             if (nodePort == null)
             {
@@ -1347,7 +1347,7 @@ namespace DALRATIX
             }
             else
             {
-                ReadWrite = new System.Threading.Mutex(false, portInfo.PortHandleId.ToString());
+                ReadWrite = new PriraVex.NamedMutex(false, portInfo.PortHandleId.ToString());
                 ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
                 try
                 {
@@ -1379,7 +1379,7 @@ namespace DALRATIX
             ErrorInfo errInfo = new ErrorInfo();
             bool result = false;
             PortSpecification nodePort = null;
-            System.Threading.Mutex ReadWrite = null;
+            PriraVex.NamedMutex ReadWrite = null;
 
             nodePort = SearchPortInQueue(portInfo);
             if (nodePort == null)
@@ -1396,7 +1396,7 @@ namespace DALRATIX
             }
             else
             {
-                ReadWrite = new System.Threading.Mutex(false, portInfo.PortHandleId.ToString());
+                ReadWrite = new PriraVex.NamedMutex(false, portInfo.PortHandleId.ToString());
                 ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
                 try
                 {

@@ -3275,8 +3275,8 @@ namespace PortService
         {
             EventTraceLog eventLog = new EventTraceLog();
             StatusThreadArgs statusThreadArgs = (StatusThreadArgs)args;
-            Mutex mutex = null;
-            Mutex compMutex = null;
+            NamedMutex mutex = null;
+            NamedMutex compMutex = null;
             byte[] wBuf = new byte[CHUNKSIZE];
             
             UInt32 cbWrittenSz = 0;
@@ -3404,11 +3404,11 @@ namespace PortService
                     break;              
                 }
 
-                compMutex = new Mutex(false, "_" + statusThreadArgs.PortHandleId.ToString());
+                compMutex = new NamedMutex(false, "_" + statusThreadArgs.PortHandleId.ToString());
                 compMutex.WaitOne(Timeout.Infinite, false);
                 compMutex.ReleaseMutex();
 
-                mutex = new Mutex(false, statusThreadArgs.PortHandleId.ToString());
+                mutex = new NamedMutex(false, statusThreadArgs.PortHandleId.ToString());
                 mutex.WaitOne(Timeout.Infinite, false);
                 try
                 {
@@ -3653,8 +3653,8 @@ namespace PortService
             
             EventTraceLog eventLog = new EventTraceLog();
             StatusThreadNetArgs statusThreadArgs = (StatusThreadNetArgs)args;
-            Mutex mutex = null;
-            Mutex compMutex = null;
+            NamedMutex mutex = null;
+            NamedMutex compMutex = null;
             byte[] chunk = new byte[CHUNKSIZE];
             UInt32 sent = 0;
             UInt32 cbRead = 0;
@@ -3751,11 +3751,11 @@ namespace PortService
                    break;
                 }
 
-                compMutex = new Mutex(false, "_" + statusThreadArgs.SocketId.ToString());
+                compMutex = new NamedMutex(false, "_" + statusThreadArgs.SocketId.ToString());
                 compMutex.WaitOne(Timeout.Infinite, false);
                 compMutex.ReleaseMutex();
 
-                mutex = new Mutex(false, statusThreadArgs.SocketId.ToString());
+                mutex = new NamedMutex(false, statusThreadArgs.SocketId.ToString());
                 mutex.WaitOne(Timeout.Infinite, false);
                 try
                 {
@@ -4176,8 +4176,8 @@ namespace PortService
         {
             EventTraceLog eventLog = new EventTraceLog();
             StatusThreadArgs statusThreadArgs = (StatusThreadArgs)args;
-            Mutex mutex = null;
-            Mutex compMutex = null;
+            NamedMutex mutex = null;
+            NamedMutex compMutex = null;
             byte[] wBuf = new byte[CHUNKSIZE];
             UInt32 cbWrittenSz = 0;
             UInt32 cbRead = 0;
@@ -4275,11 +4275,11 @@ namespace PortService
 
                 ret2 = 0;
 
-                compMutex = new Mutex(false, "_" + statusThreadArgs.PortHandleId.ToString());
+                compMutex = new NamedMutex(false, "_" + statusThreadArgs.PortHandleId.ToString());
                 compMutex.WaitOne(Timeout.Infinite, false);
                 compMutex.ReleaseMutex();
 
-                mutex = new Mutex(false, statusThreadArgs.PortHandleId.ToString());
+                mutex = new NamedMutex(false, statusThreadArgs.PortHandleId.ToString());
                 mutex.WaitOne(Timeout.Infinite, false);
                 try
                 {
