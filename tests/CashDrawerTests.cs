@@ -1,15 +1,9 @@
 using System;
-using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
 using Microsoft.PointOfService;
-using Microsoft.Win32;
 using PortServiceRemote;
 using Xunit;
 
@@ -18,7 +12,6 @@ using Xunit;
 [Collection("PortService")]
 public class CashDrawerTests : IDisposable
 {
-    static readonly string Bin = Path.GetDirectoryName(typeof(PosExplorer).Assembly.Location);
     readonly string dir = Path.Combine(Path.GetTempPath(), "CashDrawerTests-" + Guid.NewGuid().ToString("N"));
     readonly object oldConfiguration;
     Process printer, service;
@@ -27,34 +20,13 @@ public class CashDrawerTests : IDisposable
     public CashDrawerTests()
     {
         Directory.CreateDirectory(dir);
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(PosExplorer.PosRegistryKey))
-        {
-            oldConfiguration = key.GetValue("Configuration");
-            key.SetValue("Configuration", Path.Combine(dir, "pos.xml"));
-        }
+        oldConfiguration = StandIns.SetConfiguration(Path.Combine(dir, "pos.xml"));
     }
 
     public void Dispose()
     {
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(PosExplorer.PosRegistryKey))
-        {
-            if (oldConfiguration != null) key.SetValue("Configuration", oldConfiguration);
-            else key.DeleteValue("Configuration", false);
-        }
-        foreach (Process p in new[] { printer, service })
-        {
-            if (p != null && !p.HasExited) p.Kill();
-        }
-        // A PortService that PortMonitor started from this process (after ours had ended).
-        foreach (Process p in Process.GetProcessesByName("mono-sgen"))
-        {
-            try
-            {
-                if (File.ReadAllText("/proc/" + p.Id + "/stat").Split(' ')[3] == Process.GetCurrentProcess().Id.ToString() &&
-                    File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains("PortService.exe")) p.Kill();
-            }
-            catch (Exception) { }
-        }
+        StandIns.Restore(PosExplorer.PosRegistryKey, "Configuration", oldConfiguration);
+        StandIns.Kill(printer, service);
         Directory.Delete(dir, true);
     }
 
@@ -62,37 +34,16 @@ public class CashDrawerTests : IDisposable
 
     void StartPrinter()
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        printer = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "PrinterStandIn.exe") + "\" " + port + " \"" + PrinterFile + "\"")
-        { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-        Assert.StartsWith("listening", printer.StandardOutput.ReadLine());
-    }
-
-    void PrinterControl(string command)
-    {
-        printer.StandardInput.WriteLine(command);
-        printer.StandardOutput.ReadLine();
+        port = StandIns.FreePort();
+        StandIns.StartPrinter(port, PrinterFile, out printer);
     }
 
     // PortService started here (so the test can end it), up before PortMonitor looks for it.
     void StartPortService()
     {
-        service = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "PortService.exe") + "\"") { UseShellExecute = false });
-        if (ChannelServices.GetChannel("CashDrawerTests") == null)
-        {
-            IDictionary properties = new Hashtable();
-            properties["name"] = "CashDrawerTests";
-            ChannelServices.RegisterChannel(new IpcClientChannel(properties, new BinaryClientFormatterSinkProvider()), false);
-        }
-        PortServiceRemoteObject remote = (PortServiceRemoteObject)Activator.GetObject(typeof(PortServiceRemoteObject), "ipc://PortService/PortServiceUri");
-        for (int i = 0; ; i++)
-        {
-            try { remote.PSNetIcmPing("127.0.0.1"); return; }
-            catch (Exception) when (i < 50) { Thread.Sleep(200); }
-        }
+        PortServiceRemoteObject remote;
+        service = StandIns.StartPortService(out remote);
+        StandIns.WaitForPortService(remote);
     }
 
     CashDrawer CreateDrawer(string serviceObject, string ipAddress, string capStatus = "001")
@@ -102,7 +53,7 @@ public class CashDrawerTests : IDisposable
             "<ServiceObject Type=\"CashDrawer\" Name=\"" + serviceObject + "\"><Device HardwarePath=\"\">" +
             "<LogicalName Name=\"TestDrawer\" />" +
             "<Property Name=\"DeviceName\" Value=\"Drawer of the stand-in\" />" +
-            "<Property Name=\"Service\" Value=\"" + Bin + "\\DALRATIX.dll\" />" +
+            "<Property Name=\"Service\" Value=\"" + StandIns.Bin + "\\DALRATIX.dll\" />" +
             "<Property Name=\"Port\" Value=\"NET:\" />" +
             "<Property Name=\"IP_Addr\" Value=\"" + ipAddress + "\" />" +
             "<Property Name=\"PortNo\" Value=\"" + port + "\" />" +
@@ -163,7 +114,7 @@ public class CashDrawerTests : IDisposable
             wait.Start();
             Thread.Sleep(500);
             Assert.True(wait.IsAlive, "WaitForDrawerClose returned while the drawer was open");
-            PrinterControl("drawer close");
+            StandIns.PrinterControl(printer, "drawer close");
             Assert.True(wait.Join(10000), "WaitForDrawerClose did not return after the drawer shut");
             Assert.False(drawer.DrawerOpened);
 
@@ -220,10 +171,7 @@ public class CashDrawerTests : IDisposable
     {
         StartPortService();
         // 127.0.0.1 answers the ping, but nothing listens on the port.
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        port = StandIns.FreePort();
         CashDrawer drawer = CreateDrawer("CTCashDrawer1", "127.0.0.1");
         drawer.Open();
         try

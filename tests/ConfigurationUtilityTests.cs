@@ -1,16 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.PointOfService;
 using Microsoft.Win32;
 using Xunit;
 using CU = ConfigurationUtility;
+using static ProgramWindows;
 
 // The main window of ConfigurationUtility on a configuration XML with one NET printer (logical
 // name Printer1) and its drawer (Drawer1), driven through the form's own controls and handlers.
@@ -31,11 +29,7 @@ public class ConfigurationUtilityTests : IDisposable
         Directory.CreateDirectory(dir);
         xmlPath = Path.Combine(dir, "pos.xml");
         File.WriteAllText(xmlPath, ConfigXml("0.0.0.0", "9100"));
-        using (RegistryKey k = Registry.LocalMachine.CreateSubKey(PosExplorer.PosRegistryKey))
-        {
-            oldConfiguration = k.GetValue("Configuration");
-            k.SetValue("Configuration", xmlPath);
-        }
+        oldConfiguration = StandIns.SetConfiguration(xmlPath);
         using (RegistryKey k = Registry.LocalMachine.CreateSubKey(ToolKey))
         {
             oldTool = k.GetValue("Config_Utility_Option_EXE");
@@ -44,32 +38,13 @@ public class ConfigurationUtilityTests : IDisposable
 
     public void Dispose()
     {
-        Restore(PosExplorer.PosRegistryKey, "Configuration", oldConfiguration);
-        Restore(ToolKey, "Config_Utility_Option_EXE", oldTool);
+        StandIns.Restore(PosExplorer.PosRegistryKey, "Configuration", oldConfiguration);
+        StandIns.Restore(ToolKey, "Config_Utility_Option_EXE", oldTool);
         try { Directory.Delete(dir, true); } catch { }
-    }
-
-    private static void Restore(string key, string name, object value)
-    {
-        using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key))
-        {
-            if (value == null) k.DeleteValue(name, false); else k.SetValue(name, value);
-        }
     }
 
     private static string ConfigXml(string ip, string portNo)
     {
-        string[][] printer =
-        {
-            new[] { "DeviceName", "CT-S310II_1" }, new[] { "PhysicalDeviceID", "CITIZENCT-S310II" },
-            new[] { "WriteTimeout", "5000" }, new[] { "WriteBuffer", "3072" }, new[] { "StatusBackInterval", "200" },
-            new[] { "Port", "NET:" }, new[] { "BaudRate", "19200" }, new[] { "HandShake", "1" }, new[] { "Parity", "0" },
-            new[] { "Service", "DALRATIX.dll" }, new[] { "FamilyID", "001" }, new[] { "MapResolution", "0" },
-            new[] { "PrinterName", "CTS310II.CITIZEN.POSPrinter" }, new[] { "PrinterMode", "0" },
-            new[] { "PrinterLanguageModel", "0" }, new[] { "PaperModel", "1" }, new[] { "Column", "1" },
-            new[] { "UseNVRAM", "0" }, new[] { "CharacterSet", "437" }, new[] { "IP_Addr", ip },
-            new[] { "PortNo", portNo }, new[] { "CheckResponse", "1" },
-        };
         string[][] drawer =
         {
             new[] { "DeviceName", "CT-S310II_1.CD1" }, new[] { "PhysicalDeviceID", "CITIZENCT-S310II" },
@@ -79,29 +54,16 @@ public class ConfigurationUtilityTests : IDisposable
             new[] { "OnTime", "003" }, new[] { "PrinterID", "CT-S310II_1" }, new[] { "CapStatus", "001" },
             new[] { "Pin3", "000" }, new[] { "IP_Addr", ip }, new[] { "Port", "NET:" },
         };
-        Func<string[][], string> props = p => string.Concat(p.Select(x => "<Property Name='" + x[0] + "' Value='" + x[1] + "' />"));
-        return "<?xml version='1.0'?><PointOfServiceConfig Version='1.0'>" +
-               "<ServiceObject Type='PosPrinter' Name='CTS310IIPOSPrinter'><Device HardwarePath='" + ip + "_CT-S310II_1'>" +
-               props(printer) + "<LogicalName Name='Printer1' /></Device></ServiceObject>" +
+        return "<?xml version='1.0'?><PointOfServiceConfig Version='1.0'>" + PrinterServiceObjectXml(ip, portNo) +
                "<ServiceObject Type='CashDrawer' Name='CTCashDrawer1'><Device HardwarePath='" + ip + "_CT-S310II_1'>" +
-               props(drawer) + "<LogicalName Name='Drawer1' /></Device></ServiceObject></PointOfServiceConfig>";
+               PropertiesXml(drawer) + "<LogicalName Name='Drawer1' /></Device></ServiceObject></PointOfServiceConfig>";
     }
 
     // ---- helpers: the form runs on its own STA thread; modal dialogs are answered by a timer ----
 
     private static void RunUi(Action body)
     {
-        Exception error = null;
-        Thread t = new Thread(() =>
-        {
-            try { body(); }
-            catch (Exception e) { error = e; }
-        });
-        t.IsBackground = true;
-        t.SetApartmentState(ApartmentState.STA);
-        t.Start();
-        Assert.True(t.Join(TimeSpan.FromSeconds(90)), "the form did not finish in time (a dialog left open?)");
-        if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        RunOnStaThread(body, 90, "the form did not finish in time (a dialog left open?)");
     }
 
     /// <summary>When a modal form whose type is named typeName opens, act is run on it once.</summary>
@@ -125,51 +87,6 @@ public class ConfigurationUtilityTests : IDisposable
         OnDialog("MessageBoxForm", f => { if (seen != null) seen.Add(f.Text); f.DialogResult = result; });
     }
 
-    private static T Get<T>(object o, string field)
-    {
-        return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-    }
-
-    private static void Call(object o, string method)
-    {
-        o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-            .Invoke(o, new object[] { o, EventArgs.Empty });
-    }
-
-    private static CU.ConfigurationUtility Open(params string[] args)
-    {
-        CU.ConfigurationUtility form = new CU.ConfigurationUtility(args);
-        form.Show();
-        Application.DoEvents();
-        return form;
-    }
-
-    private static void Close(CU.ConfigurationUtility form)
-    {
-        if (!form.IsDisposed)
-        {
-            Get<ToolStripMenuItem>(form, "saveToolStripMenuItem").Enabled = false;
-            form.Close();
-            form.Dispose();
-        }
-    }
-
-    private static TreeNode Node(CU.ConfigurationUtility form, string text)
-    {
-        Func<TreeNodeCollection, TreeNode> find = null;
-        find = nodes =>
-        {
-            foreach (TreeNode n in nodes)
-            {
-                if (n.Text == text) return n;
-                TreeNode c = find(n.Nodes);
-                if (c != null) return c;
-            }
-            return null;
-        };
-        return find(Get<TreeView>(form, "tree").Nodes);
-    }
-
     private static void Select(CU.ConfigurationUtility form, string text)
     {
         TreeNode node = Node(form, text);
@@ -184,18 +101,9 @@ public class ConfigurationUtilityTests : IDisposable
         Call(form, combo + "_SelectionChangeCommitted");
     }
 
-    private static string Property(DataSet ds, string deviceName, string name)
-    {
-        DataTable p = ds.Tables["Property"];
-        object id = p.Select("Name = 'DeviceName'").First(r => (string)r["Value"] == deviceName)["Device_Id"];
-        return p.Select("Device_Id = " + id + " and Name = '" + name + "'")[0]["Value"].ToString();
-    }
-
     private static string SavedProperty(string path, string deviceName, string name)
     {
-        DataSet ds = new DataSet();
-        ds.ReadXml(path);
-        return Property(ds, deviceName, name);
+        return Property(Saved(path), deviceName, name);
     }
 
     // ---- jobs ----

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -7,8 +6,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -55,24 +52,9 @@ public class PortServiceLocalPortTests : IDisposable
 
     private void StartService(params string[] env)
     {
-        string dir = Path.GetDirectoryName(typeof(PortServiceRemoteObject).Assembly.Location);
-        service = Run("mono", "\"" + Path.Combine(dir, "PortService.exe") + "\"", new[] { "POSSUITE_PORTS", portDir }.Concat(env).ToArray());
-        if (ChannelServices.GetChannel("PortServiceTests") == null)
-        {
-            IDictionary properties = new Hashtable();
-            properties["name"] = "PortServiceTests";
-            ChannelServices.RegisterChannel(new IpcClientChannel(properties, new BinaryClientFormatterSinkProvider()), false);
-        }
-        remote = (PortServiceRemoteObject)Activator.GetObject(typeof(PortServiceRemoteObject), "ipc://PortService/PortServiceUri");
-        byte[] none = null;
-        uint size = 0;
-        int error = 0;
-        for (int i = 0; i < 50; i++)
-        {
-            // Answers false for a port that is not open, once the service is up.
-            try { remote.PSGetStatusResponse(IntPtr.Zero, ref none, ref size, ref error, ref error, false); return; }
-            catch (Exception) { Thread.Sleep(200); }
-        }
+        service = StandIns.StartPortService(out remote, new[] { "POSSUITE_PORTS", portDir }.Concat(env).ToArray());
+        processes.Add(service);
+        StandIns.WaitForPortService(remote);
     }
 
     private IntPtr Open(string name)
@@ -110,6 +92,17 @@ public class PortServiceLocalPortTests : IDisposable
         }
         Assert.Equal(0, writeError);
         return response == null ? new byte[0] : response.Take((int)size).ToArray();
+    }
+
+    // The status thread of the port sends the request, the printer's reply is kept, and the thread
+    // and then the service end.
+    private void StatusThreadKeepsTheReplyAndEnds(Pty printer, IntPtr port)
+    {
+        Assert.True(printer.WaitFor(StatusRequest));
+        printer.Write(new byte[] { 0x16 });
+        Assert.Equal(new byte[] { 0x16 }, StatusResponse(port, true));
+        Assert.True(Within(() => remote.PSTerminateStatusThread(port)));
+        CloseAndEnd(port);
     }
 
     [Fact]
@@ -211,11 +204,7 @@ public class PortServiceLocalPortTests : IDisposable
             // PortMonitor sets the time-outs before it starts the thread, which reads with them.
             Assert.True(remote.PSSetPortTimeOuts(port, 0, 0, 500, 0, 1000));
             Assert.True(remote.PSStartStatusThread(port, 200, 0, 0, string.Empty, false));
-            Assert.True(printer.WaitFor(StatusRequest));
-            printer.Write(new byte[] { 0x16 });
-            Assert.Equal(new byte[] { 0x16 }, StatusResponse(port, true));
-            Assert.True(Within(() => remote.PSTerminateStatusThread(port)));
-            CloseAndEnd(port);
+            StatusThreadKeepsTheReplyAndEnds(printer, port);
         }
     }
 
@@ -230,11 +219,7 @@ public class PortServiceLocalPortTests : IDisposable
             uint count = 0;
             remote.PSUsbReadPort(port, ref buffer, 64, ref count);
             Assert.True(remote.PSStartStatusThread(port, 200, 3000, 500, string.Empty, false));
-            Assert.True(printer.WaitFor(StatusRequest));
-            printer.Write(new byte[] { 0x16 });
-            Assert.Equal(new byte[] { 0x16 }, StatusResponse(port, true));
-            Assert.True(Within(() => remote.PSTerminateStatusThread(port)));
-            CloseAndEnd(port);
+            StatusThreadKeepsTheReplyAndEnds(printer, port);
         }
     }
 

@@ -1,32 +1,13 @@
 using System;
-using System.Collections;
 using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using PortServiceRemote;
 using Xunit;
 
 [Collection("PortService")]
 public class PortServiceNetTests
 {
-    // Starts PortService.exe beside the assemblies under Mono and connects as PortMonitor does.
-    internal static Process StartService(out PortServiceRemoteObject service)
-    {
-        string dir = Path.GetDirectoryName(typeof(PortServiceRemoteObject).Assembly.Location);
-        Process process = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "PortService.exe") + "\"") { UseShellExecute = false });
-        if (ChannelServices.GetChannel("PortServiceTests") == null)
-        {
-            IDictionary properties = new Hashtable();
-            properties["name"] = "PortServiceTests";
-            ChannelServices.RegisterChannel(new IpcClientChannel(properties, new BinaryClientFormatterSinkProvider()), false);
-        }
-        service = (PortServiceRemoteObject)Activator.GetObject(typeof(PortServiceRemoteObject), "ipc://PortService/PortServiceUri");
-        return process;
-    }
-
     [Fact]
     public void SocketOpenWriteReadCloseThenServiceEnds()
     {
@@ -34,7 +15,7 @@ public class PortServiceNetTests
         printer.Start();
         int port = ((IPEndPoint)printer.LocalEndpoint).Port;
         PortServiceRemoteObject service;
-        Process process = StartService(out service);
+        Process process = StandIns.StartPortService(out service);
         try
         {
             IntPtr socket = IntPtr.Zero;
@@ -46,7 +27,7 @@ public class PortServiceNetTests
             }
             Assert.Equal(0, opened);
             PortServiceRemoteObject second;
-            Process secondProcess = StartService(out second);
+            Process secondProcess = StandIns.StartPortService(out second);
             Assert.True(secondProcess.WaitForExit(10000), "a second PortService kept running");
             Assert.Equal(0, service.PSNetConnectSocket(socket));
             Assert.Equal(0, service.PSNetSetSocketOption(socket));

@@ -1,19 +1,13 @@
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Ipc;
 using System.Text;
 using System.Threading;
 using Microsoft.PointOfService;
-using Microsoft.Win32;
 using PortServiceRemote;
 using Xunit;
 
@@ -23,7 +17,6 @@ using Xunit;
 [Collection("PortService")]
 public class PosPrinterTests : IDisposable
 {
-    static readonly string Bin = Path.GetDirectoryName(typeof(PosExplorer).Assembly.Location);
     readonly string dir = Path.Combine(Path.GetTempPath(), "PosPrinterTests-" + Guid.NewGuid().ToString("N"));
     readonly object oldConfiguration;
     readonly BlockingCollection<int> statusUpdates = new BlockingCollection<int>();
@@ -34,11 +27,7 @@ public class PosPrinterTests : IDisposable
     public PosPrinterTests()
     {
         Directory.CreateDirectory(dir);
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(PosExplorer.PosRegistryKey))
-        {
-            oldConfiguration = key.GetValue("Configuration");
-            key.SetValue("Configuration", Path.Combine(dir, "pos.xml"));
-        }
+        oldConfiguration = StandIns.SetConfiguration(Path.Combine(dir, "pos.xml"));
     }
 
     public void Dispose()
@@ -48,15 +37,8 @@ public class PosPrinterTests : IDisposable
             if (printer != null && printer.State != ControlState.Closed) printer.Close();
         }
         catch (PosControlException) { }
-        using (RegistryKey key = Registry.LocalMachine.CreateSubKey(PosExplorer.PosRegistryKey))
-        {
-            if (oldConfiguration != null) key.SetValue("Configuration", oldConfiguration);
-            else key.DeleteValue("Configuration", false);
-        }
-        foreach (Process p in new[] { printerStandIn, service })
-        {
-            if (p != null && !p.HasExited) p.Kill();
-        }
+        StandIns.Restore(PosExplorer.PosRegistryKey, "Configuration", oldConfiguration);
+        StandIns.Kill(printerStandIn, service);
         Directory.Delete(dir, true);
     }
 
@@ -64,37 +46,18 @@ public class PosPrinterTests : IDisposable
 
     void StartPrinterStandIn()
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        printerStandIn = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "PrinterStandIn.exe") + "\" " + port + " \"" + PrinterFile + "\"")
-        { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-        Assert.StartsWith("listening", printerStandIn.StandardOutput.ReadLine());
+        port = StandIns.FreePort();
+        StandIns.StartPrinter(port, PrinterFile, out printerStandIn);
     }
 
-    void PrinterControl(string command)
-    {
-        printerStandIn.StandardInput.WriteLine(command);
-        printerStandIn.StandardOutput.ReadLine();
-    }
+    void PrinterControl(string command) => StandIns.PrinterControl(printerStandIn, command);
 
     // PortService started here (so the test can end it), up before PortMonitor looks for it.
     void StartPortService()
     {
-        service = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "PortService.exe") + "\"") { UseShellExecute = false });
-        if (ChannelServices.GetChannel("PosPrinterTests") == null)
-        {
-            IDictionary properties = new Hashtable();
-            properties["name"] = "PosPrinterTests";
-            ChannelServices.RegisterChannel(new IpcClientChannel(properties, new BinaryClientFormatterSinkProvider()), false);
-        }
-        PortServiceRemoteObject remote = (PortServiceRemoteObject)Activator.GetObject(typeof(PortServiceRemoteObject), "ipc://PortService/PortServiceUri");
-        for (int i = 0; ; i++)
-        {
-            try { remote.PSNetIcmPing("127.0.0.1"); return; }
-            catch (Exception) when (i < 50) { Thread.Sleep(200); }
-        }
+        PortServiceRemoteObject remote;
+        service = StandIns.StartPortService(out remote);
+        StandIns.WaitForPortService(remote);
     }
 
     PosPrinter CreatePrinter(string serviceObject, string ipAddress, string port)
@@ -104,7 +67,7 @@ public class PosPrinterTests : IDisposable
             "<ServiceObject Type=\"PosPrinter\" Name=\"" + serviceObject + "\"><Device HardwarePath=\"\">" +
             "<LogicalName Name=\"TestPrinter\" />" +
             "<Property Name=\"DeviceName\" Value=\"Printer of the stand-in\" />" +
-            "<Property Name=\"Service\" Value=\"" + Bin + "\\DALRATIX.dll\" />" +
+            "<Property Name=\"Service\" Value=\"" + StandIns.Bin + "\\DALRATIX.dll\" />" +
             "<Property Name=\"Port\" Value=\"NET:\" />" +
             "<Property Name=\"IP_Addr\" Value=\"" + ipAddress + "\" />" +
             "<Property Name=\"PortNo\" Value=\"" + port + "\" />" +
@@ -423,10 +386,7 @@ public class PosPrinterTests : IDisposable
     {
         StartPortService();
         // 127.0.0.1 answers the ping, but nothing listens on the port.
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int nobody = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int nobody = StandIns.FreePort();
         printer = CreatePrinter("CTS310POSPrinter", "127.0.0.1", nobody.ToString());
         printer.Open();
         Assert.Equal(ErrorCode.Timeout, Assert.Throws<PosControlException>(() => printer.Claim(1500)).ErrorCode);

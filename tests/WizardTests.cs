@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.PointOfService;
-using Microsoft.Win32;
 using Xunit;
 using CU = ConfigurationUtility;
+using static ProgramWindows;
 
 // The Add printer and Add cash drawer wizards of ConfigurationUtility, started from the main
 // window's own handlers. Each page is answered by a timer that finds it once it is shown and
@@ -37,19 +36,12 @@ public class WizardTests : IDisposable
         oldPorts = Environment.GetEnvironmentVariable("POSSUITE_PORTS");
         Environment.SetEnvironmentVariable("POSSUITE_PORTS", Path.Combine(dir, "ports"));
         xmlPath = Path.Combine(dir, "pos.xml");
-        using (RegistryKey k = Registry.LocalMachine.CreateSubKey(PosExplorer.PosRegistryKey))
-        {
-            oldConfiguration = k.GetValue("Configuration");
-            k.SetValue("Configuration", xmlPath);
-        }
+        oldConfiguration = StandIns.SetConfiguration(xmlPath);
     }
 
     public void Dispose()
     {
-        using (RegistryKey k = Registry.LocalMachine.CreateSubKey(PosExplorer.PosRegistryKey))
-        {
-            if (oldConfiguration == null) k.DeleteValue("Configuration", false); else k.SetValue("Configuration", oldConfiguration);
-        }
+        StandIns.Restore(PosExplorer.PosRegistryKey, "Configuration", oldConfiguration);
         Environment.SetEnvironmentVariable("POSSUITE_PORTS", oldPorts);
         try { Directory.Delete(dir, true); } catch { }
     }
@@ -57,38 +49,15 @@ public class WizardTests : IDisposable
     /// <summary>One NET printer, logical name Printer1, key CT-S310II_1, without drawers.</summary>
     private void WritePrinterXml()
     {
-        string[][] printer =
-        {
-            new[] { "DeviceName", "CT-S310II_1" }, new[] { "PhysicalDeviceID", "CITIZENCT-S310II" },
-            new[] { "WriteTimeout", "5000" }, new[] { "WriteBuffer", "3072" }, new[] { "StatusBackInterval", "200" },
-            new[] { "Port", "NET:" }, new[] { "BaudRate", "19200" }, new[] { "HandShake", "1" }, new[] { "Parity", "0" },
-            new[] { "Service", "DALRATIX.dll" }, new[] { "FamilyID", "001" }, new[] { "MapResolution", "0" },
-            new[] { "PrinterName", "CTS310II.CITIZEN.POSPrinter" }, new[] { "PrinterMode", "0" },
-            new[] { "PrinterLanguageModel", "0" }, new[] { "PaperModel", "1" }, new[] { "Column", "1" },
-            new[] { "UseNVRAM", "0" }, new[] { "CharacterSet", "437" }, new[] { "IP_Addr", "127.0.0.1" },
-            new[] { "PortNo", "9100" }, new[] { "CheckResponse", "1" },
-        };
         File.WriteAllText(xmlPath, "<?xml version='1.0'?><PointOfServiceConfig Version='1.0'>" +
-            "<ServiceObject Type='PosPrinter' Name='CTS310IIPOSPrinter'><Device HardwarePath='127.0.0.1_CT-S310II_1'>" +
-            string.Concat(printer.Select(x => "<Property Name='" + x[0] + "' Value='" + x[1] + "' />")) +
-            "<LogicalName Name='Printer1' /></Device></ServiceObject></PointOfServiceConfig>");
+            PrinterServiceObjectXml("127.0.0.1", "9100") + "</PointOfServiceConfig>");
     }
 
     // ---- helpers: the main window runs on its own thread; the wizard pages are answered by timers ----
 
     private static void RunUi(Action body)
     {
-        Exception error = null;
-        Thread t = new Thread(() =>
-        {
-            try { body(); }
-            catch (Exception e) { error = e; }
-        });
-        t.IsBackground = true;
-        t.SetApartmentState(ApartmentState.STA);
-        t.Start();
-        Assert.True(t.Join(TimeSpan.FromSeconds(60)), "the wizard did not end in time (a page left open?)");
-        if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        RunOnStaThread(body, 60, "the wizard did not end in time (a page left open?)");
     }
 
     /// <summary>
@@ -120,17 +89,6 @@ public class WizardTests : IDisposable
         if (failures.Count > 0) ExceptionDispatchInfo.Capture(failures[0]).Throw();
     }
 
-    private static T Get<T>(object o, string field)
-    {
-        return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-    }
-
-    private static void Call(object o, string method)
-    {
-        o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-            .Invoke(o, new object[] { o, EventArgs.Empty });
-    }
-
     /// <summary>Clicks the button as the user would, so its DialogResult is set as well.</summary>
     private static void Click(Form f, string button)
     {
@@ -140,54 +98,6 @@ public class WizardTests : IDisposable
     private static void Text(Form f, string box, string text)
     {
         Get<TextBox>(f, box).Text = text;
-    }
-
-    private static CU.ConfigurationUtility Open()
-    {
-        CU.ConfigurationUtility form = new CU.ConfigurationUtility(new string[0]);
-        form.Show();
-        Application.DoEvents();
-        return form;
-    }
-
-    private static void Close(CU.ConfigurationUtility form)
-    {
-        if (!form.IsDisposed)
-        {
-            Get<ToolStripMenuItem>(form, "saveToolStripMenuItem").Enabled = false;
-            form.Close();
-            form.Dispose();
-        }
-    }
-
-    private static TreeNode Node(CU.ConfigurationUtility form, string text)
-    {
-        Func<TreeNodeCollection, TreeNode> find = null;
-        find = nodes =>
-        {
-            foreach (TreeNode n in nodes)
-            {
-                if (n.Text == text) return n;
-                TreeNode c = find(n.Nodes);
-                if (c != null) return c;
-            }
-            return null;
-        };
-        return find(Get<TreeView>(form, "tree").Nodes);
-    }
-
-    private static string Property(DataSet ds, string deviceName, string name)
-    {
-        DataTable p = ds.Tables["Property"];
-        object id = p.Select("Name = 'DeviceName'").First(r => (string)r["Value"] == deviceName)["Device_Id"];
-        return p.Select("Device_Id = " + id + " and Name = '" + name + "'")[0]["Value"].ToString();
-    }
-
-    private static DataSet Saved(string path)
-    {
-        DataSet ds = new DataSet();
-        ds.ReadXml(path);
-        return ds;
     }
 
     /// <summary>PrinterModel, PaperModel and DetailSettings with the given name, then the port.</summary>
