@@ -16,6 +16,7 @@ public class PortServiceNetTests
         int port = ((IPEndPoint)printer.LocalEndpoint).Port;
         PortServiceRemoteObject service;
         Process process = StandIns.StartPortService(out service);
+        Process secondProcess = null;
         try
         {
             IntPtr socket = IntPtr.Zero;
@@ -27,7 +28,7 @@ public class PortServiceNetTests
             }
             Assert.Equal(0, opened);
             PortServiceRemoteObject second;
-            Process secondProcess = StandIns.StartPortService(out second);
+            secondProcess = StandIns.StartPortService(out second);
             Assert.True(secondProcess.WaitForExit(10000), "a second PortService kept running");
             Assert.Equal(0, service.PSNetConnectSocket(socket));
             Assert.Equal(0, service.PSNetSetSocketOption(socket));
@@ -56,7 +57,7 @@ public class PortServiceNetTests
         }
         finally
         {
-            if (!process.HasExited) process.Kill();
+            StandIns.Kill(process, secondProcess);
             printer.Stop();
         }
     }
