@@ -1,7 +1,7 @@
 /*
  * Stand-in for shell32.dll (Windows), built as libshell32.dll.so; dllmap.config points Mono's
- * shell32.dll imports here. ShellExecute starts the program or file it names: an executable
- * file is run, a .exe is run with mono, any other file is opened with xdg-open. The
+ * shell32.dll imports here. ShellExecute starts the program or file it names: a .exe is run
+ * with mono, any other executable file is run, any other file is opened with xdg-open. The
  * parameters are split at blanks (double quotes group). Returns a value above 32 when it
  * started, ERROR_FILE_NOT_FOUND (2) when the file is missing, as Windows does.
  */
@@ -50,7 +50,7 @@ void *ShellExecute(void *hwnd, const char *operation, const char *file, const ch
     if (access(path, F_OK) != 0) to_unix(path);
     if (access(path, F_OK) != 0) return (void *)(intptr_t)SE_ERR_FNF;
     len = strlen(path);
-    if (len > 4 && strcasecmp(path + len - 4, ".exe") == 0 && access(path, X_OK) != 0) argv[argc++] = "mono";
+    if (len > 4 && strcasecmp(path + len - 4, ".exe") == 0) argv[argc++] = "mono";
     else if (access(path, X_OK) != 0) argv[argc++] = "xdg-open";
     if (argc > 0 && !in_path(argv[0])) return (void *)(intptr_t)SE_ERR_NOASSOC;
     argv[argc++] = path;
