@@ -273,14 +273,14 @@ public class PosPrinterTests : IDisposable
     {
         PosPrinter p = EnabledPrinter();
         p.RotatePrint(PrinterStation.Receipt, PrintRotation.Left90);
-        p.PrintNormal(PrinterStation.Receipt, "SIDEWAYS\n");
+        p.PrintNormal(PrinterStation.Receipt, "SIDEWAYS\nThanks!!\n");   // 9 bytes after the LF
         p.RotatePrint(PrinterStation.Receipt, PrintRotation.Normal);
         p.RotatePrint(PrinterStation.Receipt, PrintRotation.Rotate180);
         p.PrintNormal(PrinterStation.Receipt, "UPSIDE DOWN\n");
         p.RotatePrint(PrinterStation.Receipt, PrintRotation.Normal);
 
         AssertReceivedInOrder(
-            B(0x1B, 'L'), B(0x1B, 'T', 1), B("SIDEWAYS"), B(0x0C),   // page mode, bottom to top, print
+            B(0x1B, 'L'), B(0x1B, 'T', 1), B("SIDEWAYS"), B("Thanks!!"), B(0x0C),   // page mode, bottom to top, print
             B(0x1B, '{', 1), B("UPSIDE DOWN\n"));
     }
 

@@ -513,15 +513,16 @@ namespace DALRATIX
                                 kuousakaffgs = false;
                             }
                         } // ^^
-                        else if (data[i - (7 + 3 * moveYBar + moveYCnt + 4) - 1] == 29
+                        else if (i > 7 + 3 * moveYBar + moveYCnt + 4
+                                 && data[i - (7 + 3 * moveYBar + moveYCnt + 4) - 1] == 29
                                  && data[i - (7 + 3 * moveYBar + moveYCnt + 3) - 1] == 42)
                         {
                             kuousakaffgs = true;
                         }
-                        else if ((i <= data.Length - (DownloadBitmapCommandHeaderSize + 4)
+                        else if ((i <= data.Length - (BarCodeCommandHeaderSize + 2)
                                  && data[i + BarCodeCommandHeaderSize] == 0x1d
                                  && data[i + BarCodeCommandHeaderSize + 1] == 0x48)
-                                 || (i <= data.Length - DownloadBitmapCommandHeaderSize
+                                 || (i <= data.Length - (DownloadBitmapCommandHeaderSize + 2)
                                  && data[i + BarCodeCommandHeaderSize - 4] == 0x1d
                                  && data[i + BarCodeCommandHeaderSize - 4 + 1] == 0x48))
                         { // GS H点在時
@@ -535,18 +536,19 @@ namespace DALRATIX
                                 kuousakaffgs = false;
                             }
                         } // ^^
-                        else if (data[i - (7 + barDataLen + 4) - 1] == 0x1d
+                        else if (i > 7 + barDataLen + 4
+                                 && data[i - (7 + barDataLen + 4) - 1] == 0x1d
                                  && data[i - (7 + barDataLen + 3) - 1] == 0x6b)
                         {
                             // GS k点在時
                             barDataLen = 0;
                             kuousakaffgs = true;
                         }
-                        else if ((i <= data.Length - (BarCodeCommandHeaderSize + 2)
+                        else if ((i <= data.Length - (BarCodeCommandHeaderSize + 3)
                                  && data[i + BarCodeCommandHeaderSize] == 0x1d
                                  && data[i + BarCodeCommandHeaderSize + 1] == 0x28
                                  && data[i + BarCodeCommandHeaderSize + 2] == 0x6b)
-                                 || (i <= data.Length - (DownloadBitmapCommandHeaderSize + 1)
+                                 || (i <= data.Length - (DownloadBitmapCommandHeaderSize + 3)
                                  && data[i + BarCodeCommandHeaderSize - 4] == 0x1d
                                  && data[i + BarCodeCommandHeaderSize - 4 + 1] == 0x28
                                  && data[i + BarCodeCommandHeaderSize - 4 + 2] == 0x6b))
@@ -569,7 +571,7 @@ namespace DALRATIX
                                 kuousakaffgs = false;
                             }
                         } // ^^
-                        else if (data[i - 15 - 1] == 0x1d
+                        else if (i > 15 && data[i - 15 - 1] == 0x1d
                                  && data[i - 14 - 1] == 0x28
                                  && data[i - (BarCodeCommandHeaderSize) - 1] == 0x6b)
                         {
