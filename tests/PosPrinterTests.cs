@@ -291,11 +291,18 @@ public class PosPrinterTests : IDisposable
         p.PageModePrintArea = new Rectangle(0, 0, 400, 200);
         p.PageModePrint(PageModePrintControl.PageMode);
         p.PrintNormal(PrinterStation.Receipt, "ON THE PAGE\n");
+        p.PageModeHorizontalPosition = 100;
+        p.PageModeVerticalPosition = 50;
+        p.PrintNormal(PrinterStation.Receipt, "A\n");
+        p.PageModeHorizontalPosition = 200;
+        p.PageModeVerticalPosition = 150;
+        p.PrintNormal(PrinterStation.Receipt, "B\n");
         Thread.Sleep(300);
         Assert.Equal(-1, IndexOf(Received(), B("ON THE PAGE")));
         p.PageModePrint(PageModePrintControl.Normal);
 
-        AssertReceivedInOrder(B(0x1B, 'L', 0x1B, 'T', 0, 0x1B, 'W', 0, 0, 0, 0, 0x90, 1, 200, 0), B("ON THE PAGE"), B(0x0C));
+        AssertReceivedInOrder(B(0x1B, 'L', 0x1B, 'T', 0, 0x1B, 'W', 0, 0, 0, 0, 0x90, 1, 200, 0), B("ON THE PAGE"),
+            B(0x1B, '$', 100, 0, 0x1D, '$', 50, 0), B("A"), B(0x1B, '$', 200, 0, 0x1D, '$', 150, 0), B("B"), B(0x0C));
     }
 
     [Fact]

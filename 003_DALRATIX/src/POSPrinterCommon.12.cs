@@ -1003,9 +1003,12 @@ namespace DALRATIX
             uint bodySize = 0;
             PrinterStateInfo pageState = null;
             bool isNoPageModeData = true;
+            int lastX = 0;
+            int lastY = 0;
 
             foreach (PrintOperation o in collection)
             {
+                PrinterStateInfo state = null;
                 byte[] cmd = null;
                 uint cmdSize = 0;
                 uint width = 0;
@@ -1014,7 +1017,7 @@ namespace DALRATIX
                 if (o is PrintNormalOperation)
                 {
                     PrintNormalOperation op = (PrintNormalOperation)o;
-                    PrinterStateInfo state = new PrinterStateInfo(op.State);
+                    state = new PrinterStateInfo(op.State);
                     pageState = pageState ?? state;
                     errorInfo = GetPageModePrintNormalCommand(ref cmd, ref cmdSize, ref width, op.Station, op.Data, state, true,
                         GetQRCodeWidth.GetAndDelete, ref qrcodeWidthListRemoveCnt);
@@ -1022,7 +1025,7 @@ namespace DALRATIX
                 else if (o is PrintBarCodeOperation)
                 {
                     PrintBarCodeOperation op = (PrintBarCodeOperation)o;
-                    PrinterStateInfo state = new PrinterStateInfo(op.State);
+                    state = new PrinterStateInfo(op.State);
                     pageState = pageState ?? state;
                     if ((int)op.Symbology == 505)
                     {
@@ -1038,7 +1041,7 @@ namespace DALRATIX
                 else if (o is PrintBitmapOperation)
                 {
                     PrintBitmapOperation op = (PrintBitmapOperation)o;
-                    PrinterStateInfo state = new PrinterStateInfo(op.State);
+                    state = new PrinterStateInfo(op.State);
                     pageState = pageState ?? state;
                     errorInfo = GetPageModePrintBitmapCommand(ref cmd, ref cmdSize, ref width, op.Station, op.FileName, null, op.Width, op.Alignment,
                         state, false, 0, true);
@@ -1046,7 +1049,7 @@ namespace DALRATIX
                 else if (o is PrintMemoryBitmapOperation)
                 {
                     PrintMemoryBitmapOperation op = (PrintMemoryBitmapOperation)o;
-                    PrinterStateInfo state = new PrinterStateInfo(op.State);
+                    state = new PrinterStateInfo(op.State);
                     pageState = pageState ?? state;
                     errorInfo = GetPageModePrintBitmapCommand(ref cmd, ref cmdSize, ref width, op.Station, "", op.Bitmap, op.Width, op.Alignment,
                         state, true, 0, true);
@@ -1056,6 +1059,20 @@ namespace DALRATIX
                     return errorInfo;
                 }
                 isNoPageModeData = false;
+                // An operation whose page position was moved starts there: ESC $ (horizontal) and
+                // GS $ (vertical), in dots; otherwise it goes on where the one before ended.
+                int posX = ConvertMode((int)state.MapMode, (int)MapMode.Dots, state.PageModeHorizontalPosition);
+                int posY = ConvertMode((int)state.MapMode, (int)MapMode.Dots, state.PageModeVerticalPosition);
+                if (posX != lastX)
+                {
+                    ConstManager.AppendChunk(ref body, ref bodySize, new byte[] { 0x1B, 0x24, (byte)(posX % 256), (byte)(posX / 256) }, 4);
+                }
+                if (posY != lastY)
+                {
+                    ConstManager.AppendChunk(ref body, ref bodySize, new byte[] { 0x1D, 0x24, (byte)(posY % 256), (byte)(posY / 256) }, 4);
+                }
+                lastX = posX;
+                lastY = posY;
                 ConstManager.AppendChunk(ref body, ref bodySize, cmd, cmdSize);
             }
             if (body == null || pageState == null)
