@@ -174,18 +174,23 @@ public class PosPrinterTests : IDisposable
         Assert.Equal(ControlState.Closed, p.State);
     }
 
+    // The module width is the widest (2 to 6 dots) whose barcode fits the width asked for (95 modules for JAN13).
     [Fact]
-    public void PrintBarCodePrintsALinearBarcodeAndRefusesAnUnknownSymbology()
+    public void PrintBarCodeFitsTheModuleWidthAndRefusesAnUnknownSymbologyOrABarcodeWiderThanTheLine()
     {
         PosPrinter p = EnabledPrinter();
         p.PrintBarCode(PrinterStation.Receipt, "4901234567894", BarCodeSymbology.EanJan13, 80, 300, -2, BarCodeTextPosition.Below);
+        p.PrintBarCode(PrinterStation.Receipt, "4901234567894", BarCodeSymbology.EanJan13, 80, 500, -2, BarCodeTextPosition.Below);
 
         AssertReceivedInOrder(
-            B(0x1B, 'a', 1, 0x1D, 'h', 80),
-            B(0x1D, 'H', 2, 0x1D, 'k', 67, 13, "4901234567894\n"));
+            B(0x1B, 'a', 1, 0x1D, 'h', 80, 0x1D, 'w', 3, 0x1D, 'H', 2, 0x1D, 'k', 67, 13, "4901234567894\n"),
+            B(0x1B, 'a', 1, 0x1D, 'h', 80, 0x1D, 'w', 5, 0x1D, 'H', 2, 0x1D, 'k', 67, 13, "4901234567894\n"));
         PosControlException unknown = Assert.Throws<PosControlException>(() =>
             p.PrintBarCode(PrinterStation.Receipt, "123", BarCodeSymbology.Pdf417, 50, 200, -1, BarCodeTextPosition.None));
         Assert.Equal(ErrorCode.Illegal, unknown.ErrorCode);
+        PosControlException tooWide = Assert.Throws<PosControlException>(() =>
+            p.PrintBarCode(PrinterStation.Receipt, "ABCDEFGHIJKLMNOPQRSTUVWXY", BarCodeSymbology.Code39, 50, 200, -1, BarCodeTextPosition.None));
+        Assert.Equal(ErrorCode.Illegal, tooWide.ErrorCode);
     }
 
     // The QR code's size is asked of the printer (GS ( k fn 82) while PortService's status thread polls.
