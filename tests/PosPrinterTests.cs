@@ -323,7 +323,7 @@ public class PosPrinterTests : IDisposable
     }
 
     [Fact]
-    public void StatusUpdateFollowsThePrintersCoverPaperAndPower()
+    public void StatusUpdateFollowsThePrintersCoverPaperAndPowerCycle()
     {
         PosPrinter p = EnabledPrinter(powerNotify: true);
         WaitForStatus(2001);
@@ -342,6 +342,15 @@ public class PosPrinterTests : IDisposable
         PrinterControl("power off");
         WaitForStatus(2004);
         Assert.Equal(PowerState.OffOffline, p.PowerState);
+        PrinterControl("power on");
+        WaitForStatus(2001);
+        p.PrintNormal(PrinterStation.Receipt, "back on\n");
+        AssertReceivedInOrder(B("back on\n"));
+
+        p.DeviceEnabled = false;
+        p.Release();
+        p.Close();
+        Assert.True(service.WaitForExit(10000), "PortService still runs after the last Close");
     }
 
     [Fact]

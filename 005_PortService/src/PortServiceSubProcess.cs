@@ -3787,7 +3787,7 @@ namespace PortService
 
                                     try
                                     {
-                                        sock.Shutdown(SocketShutdown.Both);
+                                        if (sock.Connected) sock.Shutdown(SocketShutdown.Both);
                                         sock.Close();
                                         sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.IP);
 
