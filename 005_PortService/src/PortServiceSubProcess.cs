@@ -4034,7 +4034,7 @@ namespace PortService
                                 Logput(eventLog, TraceLogLevel.FATAL, DllName, ClassName, "StatusThreadNet" + statusThreadArgs.SocketId, ex.StackTrace);
                             }
                         }
-                        if (sent != 0 || StatusResponseSize != 0)
+                        if (sent != 0 || StatusResponseSize != 0 || connectRet != 0)
                         {
                             StatusResponseSizeDictionary[statusThreadArgs.SocketId] = StatusResponseSize;
                         }
