@@ -159,6 +159,7 @@ namespace ConfigurationUtility
                 waitThread = new Thread(new ParameterizedThreadStart(WaitSecondOpacityZero));
                 waitThread.Start(0);
                 FinishPrinter.ShowDialog();
+                FinishPrinter.Dispose();
             }
             else
             {
@@ -171,6 +172,7 @@ namespace ConfigurationUtility
                 waitThread = new Thread(new ParameterizedThreadStart(WaitSecondOpacityZero));
                 waitThread.Start(0);
                 CashDrawer1.ShowDialog();
+                CashDrawer1.Dispose();
             }
             if (Opacity == 1)
             {

@@ -254,6 +254,7 @@ namespace ConfigurationUtility
                 t.Start(0);
 
                 FinishDraw.ShowDialog();
+                FinishDraw.Dispose();
             }
             else if (rdOneDrawer.Checked)
             {
@@ -269,6 +270,7 @@ namespace ConfigurationUtility
                 t.Start(0);
 
                 CashDrawer1.ShowDialog();
+                CashDrawer1.Dispose();
             }
             else if (rdTwoDrawer.Checked)
             {
@@ -284,6 +286,7 @@ namespace ConfigurationUtility
                 t.Start(0);
 
                 CashDrawer1.ShowDialog();
+                CashDrawer1.Dispose();
             }
         }
 

@@ -868,6 +868,7 @@ namespace ConfigurationUtility
 				psDrawer1 = null;
 				psDrawer2 = null;
 			}
+			PrinterList.Dispose();
 		}
 
 		/// <summary>
@@ -1037,6 +1038,7 @@ namespace ConfigurationUtility
 
 			Abt.SetForm(this);
 			Abt.ShowDialog();
+			Abt.Dispose();
 		}
 
 		/// <summary>
@@ -1057,6 +1059,7 @@ namespace ConfigurationUtility
 			updatePath.SetForm(this);
 
 			updatePath.ShowDialog();
+			updatePath.Dispose();
 		}
 
 		/// <summary>
@@ -1120,6 +1123,7 @@ namespace ConfigurationUtility
 				restoreToolStripMenuItem.Enabled = true;
 				toolStripButtonSave.Enabled = true;
 			}
+			changeLogs.Dispose();
 		}
 
 		/// <summary>

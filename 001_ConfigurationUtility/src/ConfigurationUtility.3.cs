@@ -1063,6 +1063,7 @@ namespace ConfigurationUtility {
 				}
 				/*复制注册Drawer*/
 			}
+			addNewDrawer.Dispose();
 		}
 	}
 }

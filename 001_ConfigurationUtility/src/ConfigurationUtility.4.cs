@@ -98,6 +98,7 @@ namespace ConfigurationUtility
             ip.SetData(this.SelectedPrinter);
             ip.SetForm(this);
             DialogResult result = ip.ShowDialog();
+            ip.Dispose();
             if (result == DialogResult.OK)
             {
                 this.txtIPAddr.Text = this.SelectedPrinter.IP_Addr;
@@ -1004,6 +1005,7 @@ namespace ConfigurationUtility
                     this.selectTreeNodeDrawer(modifyDevice.LogicalName);
                 }
             }
+            modifyDevice.Dispose();
         }
 
         /// <summary>

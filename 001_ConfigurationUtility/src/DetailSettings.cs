@@ -904,6 +904,7 @@ namespace ConfigurationUtility
             }
             // get numcount. number of drawer
             Numdrawer = Interface.GetNumDrawer();
+            Interface.Dispose();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)

@@ -608,6 +608,7 @@ namespace ConfigurationUtility
 						Thread thd = new Thread( new ParameterizedThreadStart( WaitSecondOpacityZero ));
 						thd.Start(0);
 						FinishPrinter.ShowDialog();
+						FinishPrinter.Dispose();
 						// A fully opaque page after the dialog returns is taken as a return to
 						// this page, so the name box gets focus again.
 						if(Opacity == 1.0){
@@ -624,6 +625,7 @@ namespace ConfigurationUtility
 						Thread thd = new Thread( new ParameterizedThreadStart( WaitSecondOpacityZero ));
 						thd.Start(0);
 						CashDrawer2.ShowDialog();
+						CashDrawer2.Dispose();
 						if(Opacity == 1.0){
 							txtLogicalName.Focus();
 						}
@@ -641,6 +643,7 @@ namespace ConfigurationUtility
 						Thread thd = new Thread( new ParameterizedThreadStart( WaitSecondOpacityZero ));
 						thd.Start(0);
 						FinishDraw.ShowDialog();
+						FinishDraw.Dispose();
 						if(Opacity == 1.0){
 							txtLogicalName.Focus();
 						}
@@ -655,6 +658,7 @@ namespace ConfigurationUtility
 						Thread thd = new Thread( new ParameterizedThreadStart( WaitSecondOpacityZero ));
 						thd.Start(0);
 						CashDrawer2.ShowDialog();
+						CashDrawer2.Dispose();
 						if(Opacity == 1.0){
 							txtLogicalName.Focus();
 						}

@@ -279,6 +279,7 @@ namespace ConfigurationUtility
 					cbPort.Focus();
 				}
 				Numdrawer = SerialPort.GetNumDrawer();
+				SerialPort.Dispose();
 			}
 			else if (port.Contains("NET"))
 			{
@@ -293,6 +294,7 @@ namespace ConfigurationUtility
 					cbPort.Focus();
 				}
 				Numdrawer = Network.GetNumDrawer();
+				Network.Dispose();
 			}
 			else
 			{
@@ -307,6 +309,7 @@ namespace ConfigurationUtility
 					cbPort.Focus();
 				}
 				Numdrawer = Drawer.GetNumDrawer();
+				Drawer.Dispose();
 			}
 		}
 

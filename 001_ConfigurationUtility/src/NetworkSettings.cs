@@ -1187,6 +1187,7 @@ namespace ConfigurationUtility
             // Kept so that a later Back or Next passes on the drawer count the drawer step ended
             // with.
             Numdrawer = Drawer.GetNumDrawer();
+            Drawer.Dispose();
         }
         /// <summary>
         /// キャンセルボタンが押された時

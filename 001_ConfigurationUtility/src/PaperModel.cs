@@ -163,6 +163,7 @@ namespace ConfigurationUtility
             // Read after the dialog closes so a drawer count changed in later steps is kept when
             // coming back here.
             this.Numdrawer = Detail.GetNumDrawer();
+            this.Detail.Dispose();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)

@@ -363,6 +363,7 @@ namespace ConfigurationUtility
                 // The paper step may change the drawer count, so it is read back after the dialog
                 // closes.
                 Numdrawer = Paper.GetNumDrawer();
+                Paper.Dispose();
             }
         }
 

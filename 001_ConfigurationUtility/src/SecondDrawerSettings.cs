@@ -470,6 +470,7 @@ namespace ConfigurationUtility
                     thWait.Start(0);
 
                     FinishPrinter.ShowDialog();
+                    FinishPrinter.Dispose();
                     // Opacity is still 0 unless it was restored while the finish page was open.
                     // Only then does focus go back to the name box.
                     if (this.Opacity == 1)
@@ -489,6 +490,7 @@ namespace ConfigurationUtility
                     thWait.Start(0);
 
                     FinishDraw.ShowDialog();
+                    FinishDraw.Dispose();
                     if (this.Opacity == 1)
                         this.txtLogicalName.Focus();
                 }

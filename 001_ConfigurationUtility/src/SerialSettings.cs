@@ -161,6 +161,7 @@ namespace ConfigurationUtility
             // Kept so that a later Back or Next passes on the drawer count the drawer step ended
             // with.
             Numdrawer = Drawer.GetNumDrawer();
+            Drawer.Dispose();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)
