@@ -75,6 +75,7 @@ public class WizardTests : IDisposable
             timer.Stop();
             timer.Dispose();
             seen.Add(typeName);
+            shown.Add(found);
             try { act(found); }
             catch (Exception ex) { failures.Add(ex); }
         };
@@ -82,6 +83,7 @@ public class WizardTests : IDisposable
     }
 
     private readonly List<string> seen = new List<string>();
+    private readonly List<Form> shown = new List<Form>();
     private readonly List<Exception> failures = new List<Exception>();
 
     private void Check()
@@ -355,6 +357,42 @@ public class WizardTests : IDisposable
                 Assert.All(messages, m => Assert.StartsWith("Error - Device name is already exists.", m));
                 Assert.Single(form.POSDevice.DeviceList);
                 Assert.Empty(form.POSDevice.DrawerList);
+            }
+            finally { Close(form); }
+        });
+    }
+
+    // Mono's Form.Dispose(false), run by the finalizer of a form left undisposed, lays out its owner
+    // on the finalizer thread with fonts already freed, and that ends the process.
+    [Fact]
+    public void NoDialogOrPageIsLeftToItsFinalizer()
+    {
+        WritePrinterXml();
+        RunUi(() =>
+        {
+            CU.ConfigurationUtility form = Open("1");
+            try
+            {
+                Get<TreeView>(form, "tree").SelectedNode = Node(form, "Printer1");
+                On("ChangeIPPort", f => f.Close());
+                Get<Button>(form, "btnUpdate").PerformClick();
+                On("ChangeLogs", f => f.Close());
+                Get<ToolStripMenuItem>(form, "settingLogsToolStripMenuItem").PerformClick();
+                PrinterPages("LptPrinter", "LPT1:");
+                Drawers("AddCashDrawer", "rdTwoDrawer");
+                On("FirstDrawerSettings", f => Call(f, "btnNext_Click"));
+                On("SecondDrawerSettings", f => Call(f, "btnNext_Click"));
+                On("FinishDialog", f => Click(f, "btnFinish"));
+                form.addPrinterAToolStripMenuItem_Click(form, EventArgs.Empty);
+                Get<TreeView>(form, "tree").SelectedNode = Node(form, "Printer1");
+                Drawers("AddNewDrawer", "rdOneDrawer");
+                On("FirstDrawerSettings", f => Call(f, "btnNext_Click"));
+                On("FinishDrawer", f => Click(f, "btnFinish"));
+                form.addCashDrawerToolStripMenuItem_Click(form, EventArgs.Empty);
+                Check();
+
+                Assert.Equal(13, shown.Count);
+                Assert.All(shown, f => Assert.True(f.IsDisposed, f.GetType().Name));
             }
             finally { Close(form); }
         });
