@@ -348,8 +348,11 @@ public class ConfigurationUtilityTests : IDisposable
     public void OptionSetsThePrintServerToolThatSettingPrintServerStarts()
     {
         string marker = Path.Combine(dir, "started");
-        string tool = Path.Combine(dir, "tool.sh");
-        File.WriteAllText(tool, "#!/bin/sh\ntouch '" + marker + "'\n");
+        string tool = Path.Combine(dir, "tool.exe");
+        // A .exe with its run bit set, as a copied tool may have: it is started with mono.
+        new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+            new System.CodeDom.Compiler.CompilerParameters { GenerateExecutable = true, OutputAssembly = tool },
+            "class Tool { static void Main() { System.IO.File.WriteAllText(@\"" + marker + "\", \"\"); } }");
         System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit(10000);
         RunUi(() =>
         {
