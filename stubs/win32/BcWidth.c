@@ -59,7 +59,7 @@ int getBarCodeWidth(const unsigned char *text, int length, int type, int elemWid
         for (i = 0; i < length; k++) {
             if (text[i] == '{') {
                 if (i + 1 >= length || text[i + 1] == '\0' || !strchr("ABC1234S{", text[i + 1])) return -1;
-                if (text[i + 1] != '{' && strchr("ABC", text[i + 1])) setC = text[i + 1] == 'C';
+                if (strchr("ABC", text[i + 1])) setC = text[i + 1] == 'C';
                 i += 2;
             } else if (setC) {
                 if (i + 1 >= length || !digits(text + i, 2)) return -1;
