@@ -261,7 +261,7 @@ namespace ConfigurationUtility
 					// Keeps TextChanged from overwriting start while characters are removed here,
 					// because each Text assignment raises it again.
 					myTextChange = true;
-					int count = newlen - oldlen;
+					int count = Math.Max(newlen - oldlen, 1);
 					for(i=1; i<=count; i++)
 					{
 						// remove the characater from the current position.
