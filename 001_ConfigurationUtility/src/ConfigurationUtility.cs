@@ -264,9 +264,9 @@ namespace ConfigurationUtility
             // MethodDrawerTest stay null. Any code that invokes them has to allow for null.
             try
             {
-                // LoadFrom with a relative name resolves against the current working directory,
-                // not necessarily the executable's folder.
-                MyCheckHealthLibrary = Assembly.LoadFrom("AlmeLin.dll");
+                // LoadFrom is given a full path in the executable's folder, so the current
+                // working directory plays no part.
+                MyCheckHealthLibrary = Assembly.LoadFrom(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AlmeLin.dll"));
                 MyCheckHealthType = MyCheckHealthLibrary.GetType("AlmeLin.ELNELORCheckHealth");
 
                 if (null != MyCheckHealthType)
