@@ -125,11 +125,9 @@ namespace ConfigurationUtility
             int id = m.WParam.ToInt32();
             if (m.Msg == (int)WM.SYSCOMMAND && delegates.ContainsKey(id))
             {
-                MethodInfo mi = delegates[id].Method;
-                // Only the handler's MethodInfo is used, invoked on the form with (form, null) as
-                // arguments, so the handler must be an instance method of the form's class taking
-                // two parameters.
-                mi.Invoke(form, new object[] { form, null });
+                // The handler is invoked through its delegate, on its own target, with (form, null)
+                // as arguments, so the handler must take two parameters.
+                delegates[id].DynamicInvoke(new object[] { form, null });
                 return true;
             }
             return false;
