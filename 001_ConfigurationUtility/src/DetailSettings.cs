@@ -840,7 +840,8 @@ namespace ConfigurationUtility
             while (IE.MoveNext())
             {
                 sItem = IE.Current as string;
-                if (sItem == Printer.CharacterSet.ToString())
+                if (sItem == Printer.CharacterSet.ToString() ||
+                    (Printer.CharacterSet == 0xFF && sItem == "User Defined"))
                 {
                     cbCodeSet.SelectedIndex = index;
                     bSetCharacterSet = true;
