@@ -795,9 +795,10 @@ namespace ConfigurationUtility
 
 		/// <summary>
 		/// Keeps the name's drawn width within the text box width plus 2 pixels. On the first fill
-		/// (oldlen 0) characters are cut from the end. After an edit, up to newlen - oldlen
-		/// characters just before the caret are removed. For example, pasting 3 characters into a
-		/// full box removes up to those 3 and moves the caret back.
+		/// (oldlen 0), or after an edit that did not lengthen the name, characters are cut from
+		/// the end. After an edit, up to newlen - oldlen characters just before the caret are
+		/// removed. For example, pasting 3 characters into a full box removes up to those 3 and
+		/// moves the caret back.
 		/// </summary>
 		private void FirstDrawerSettings_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{			
@@ -811,7 +812,7 @@ namespace ConfigurationUtility
 				if(size.Width - 2.0 <= miLength)
 					break;
 	
-				if(oldlen == 0){
+				if(oldlen == 0 || newlen - oldlen <= 0){
 					for(;;){					
 						size = e.Graphics.MeasureString(txtLogicalName.Text, fontData);
 						if(size.Width - 2.0 <= miLength)
