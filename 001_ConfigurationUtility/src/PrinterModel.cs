@@ -204,6 +204,10 @@ namespace ConfigurationUtility
             {
                 cbPrinterModels.SelectedIndex = 0;
             }
+            if (cbPrinterModels.SelectedIndex < 0)
+            {
+                cbPrinterModels.SelectedIndex = 0;
+            }
 
             // Proposes a name of the form model_number, for example "CT-S601_1" when
             // IsPrinterNumber returns 1.
@@ -479,10 +483,11 @@ namespace ConfigurationUtility
                     // Each Text assignment below raises TextChanged again. The flag stops those
                     // calls from overwriting the caret position saved in start.
                     myTextChange = true;
-                    // This is the growth since the last paint. For example, if oldlen is 10 and a
-                    // paste makes the text 13 long, up to 3 characters just before the caret are
-                    // removed, stopping as soon as the text fits.
-                    int needdel = (newlen - oldlen);
+                    // This is the growth since the last paint, but at least one character. For
+                    // example, if oldlen is 10 and a paste makes the text 13 long, up to 3
+                    // characters just before the caret are removed, stopping as soon as the text
+                    // fits.
+                    int needdel = Math.Max(newlen - oldlen, 1);
                     for (i = 1; i <= needdel; i++)
                     {
                         this.txtLogicalName.Text = this.txtLogicalName.Text.Substring(0, this.start - 1) + this.txtLogicalName.Text.Substring(this.start, this.txtLogicalName.Text.Length - this.start);
