@@ -640,9 +640,10 @@ namespace ConfigurationUtility
                 }
 
 
-                // oldlen is 0 on the first paint or after the box was emptied. There is then no
-                // known insertion point, so characters are dropped from the end.
-                if (0 == oldlen)
+                // oldlen is 0 on the first paint or after the box was emptied, and an edit that
+                // did not lengthen the name added nothing to take back. Characters are then
+                // dropped from the end.
+                if (0 == oldlen || newlen <= oldlen)
                 {
                     while (true)
                     {
