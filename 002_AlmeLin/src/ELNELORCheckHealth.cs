@@ -109,6 +109,7 @@ namespace AlmeLin
             // Refresh rescans installed devices so that GetDevice sees the current set.
             posExplorer.Refresh();
 
+            device = null;
             strMsg = "GetDevice(\"PosPrinter\", \"" + strPrn + "\")";
             try
             {
@@ -494,6 +495,7 @@ namespace AlmeLin
 
             posExplorer.Refresh();
 
+            device = null;
             strMsg = "GetDevice(\"CashDrawer\", \"" + strDrw + "\")";
             try
             {
