@@ -59,14 +59,10 @@ namespace DALRATIX
             catch (Microsoft.PointOfService.PosControlException exc)
             {
                 eventLog.Logput(PriraVex.TraceLogLevel.Err, "DALRATIX.dll", ClassName, "~CTS310POSPrinter", exc.Message);
-
-                throw exc;
             }
             catch (Exception exc)
             {
                 eventLog.Logput(PriraVex.TraceLogLevel.Err, "DALRATIX.dll", ClassName, "~CTS310POSPrinter", exc.Message);
-
-                throw new PosControlException("", ErrorCode.Illegal);
             }
         }
         #endregion
