@@ -328,7 +328,7 @@ namespace DALRATIX
             try
             {
                 // The finalizer closes a device that was left open. An exception here is logged
-                // and raised again from the finalizer thread.
+                // and not raised again from the finalizer thread.
                 if (base.State != ControlState.Closed)
                 {
                     Close();
@@ -337,12 +337,10 @@ namespace DALRATIX
             catch (PosControlException ex)
             {
                 eventLog.Logput(TraceLogLevel.ERR, NameOfWindowsDll, ClassName, "~CashDrawerCommon", ex.Message);
-                throw ex;
             }
             catch (System.Exception ex)
             {
                 eventLog.Logput(TraceLogLevel.ERR, NameOfWindowsDll, ClassName, "~CashDrawerCommon", ex.Message);
-                throw new PosControlException(String.Empty, ErrorCode.Illegal);
             }
         }
 
@@ -445,9 +443,9 @@ namespace DALRATIX
             watch.Start();
             portType = checkCommon.PortCheck(PortName);
             // With ConstManager.Forever the loop ignores the budget and runs until a pass
-            // succeeds. A timeout of zero, or one already used up by base.Claim, skips the loop,
-            // so timeoutFlag stays true and Claim ends with ErrorCode.Timeout.
-            while (((timeout == ConstManager.Forever) || ((ticks - watch.ElapsedMilliseconds) > 0)))
+            // succeeds. A timeout of zero, or one already used up by base.Claim, still gets
+            // one pass.
+            do
             {
                 // A pass counts as claimed unless the network branch below clears this flag.
                 // Non-network ports, and a device that is already enabled, therefore leave on the
@@ -523,7 +521,7 @@ namespace DALRATIX
                 // takes at least 300 ms.
                 Thread.Sleep(100);
 
-            }
+            } while (((timeout == ConstManager.Forever) || ((ticks - watch.ElapsedMilliseconds) > 0)));
             // The budget ran out while the last pass did not clear the flag, so Claim reports a
             // plain timeout with no extended code.
             if (timeoutFlag)
@@ -1430,17 +1428,20 @@ namespace DALRATIX
                     }
                     else
                     {
-                        // The timeout result is overwritten by SetPortOther, so the value returned
-                        // reflects only the later call.
+                        // When the timeouts fail, SetPortOther is skipped and the timeout
+                        // failure is returned.
                         retStatus = SetPortTimeOuts();
                         if (retStatus.errorCode != ErrorCode.Success)
                         {
                             DeviceEnabled = false;
                         }
-                        retStatus = SetPortOther();          // Set Port Other
-                        if (retStatus.errorCode != ErrorCode.Success)
+                        else
                         {
-                            portMonitor.PMClosePort(PortRef);
+                            retStatus = SetPortOther();          // Set Port Other
+                            if (retStatus.errorCode != ErrorCode.Success)
+                            {
+                                portMonitor.PMClosePort(PortRef);
+                            }
                         }
                     }
                 }
