@@ -635,7 +635,7 @@ namespace DALRATIX
             }
 
             // Analyzes the normal print character string you received.
-            DoValidateData(
+            errorInfo = DoValidateData(
                 station,                    // Device type
                 data_byte,                  // Data the application wanted to print
                 ref cmd,                    // Address of the buffer who stores the print command
