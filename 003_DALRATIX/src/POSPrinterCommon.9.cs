@@ -171,21 +171,22 @@ namespace DALRATIX
                     {
                         //Set Timeouts
                         retError = SetPortTimeOuts();
-                        // Even when the timeouts fail, SetPortOther still runs and its result
-                        // replaces retError. The method then returns the last result, not the
-                        // first failure.
+                        // When the timeouts fail, SetPortOther is skipped and the timeout
+                        // failure is returned. Otherwise the result of SetPortOther is returned.
                         if (retError.errorCode != ErrorCode.Success)
                         {
                             //Set of Timeout failed
                             ((PosCommon)this).DeviceEnabled = false;  //Port Close
                         }
-
-                        //Set of something
-                        retError = SetPortOther();
-                        if (retError.errorCode != ErrorCode.Success)
+                        else
                         {
-                            //Set of something failed
-                            ((PosCommon)this).DeviceEnabled = false;  //Port Close
+                            //Set of something
+                            retError = SetPortOther();
+                            if (retError.errorCode != ErrorCode.Success)
+                            {
+                                //Set of something failed
+                                ((PosCommon)this).DeviceEnabled = false;  //Port Close
+                            }
                         }
                     }
                 }
