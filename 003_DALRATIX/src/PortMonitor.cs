@@ -1338,12 +1338,12 @@ namespace DALRATIX
                 return errInfo;
             }
 
-            // For USB, the value stored as the read timeout is rTotalTimeoutMultiplier, and the
+            // For USB, the value stored as the read timeout is rTotalTimeoutConstant, and the
             // other two arguments are ignored. PMWritePort relies on the USB path to pass 0 here
             // when it restores values.
             if (nodePort.UseUSB)
             {
-                nodePort.ToutUsbR = rTotalTimeoutMultiplier;
+                nodePort.ToutUsbR = rTotalTimeoutConstant;
             }
             else
             {
@@ -1453,6 +1453,7 @@ namespace DALRATIX
 
             // The events are created only when no thread exists yet. A thread that is already
             // running keeps the events it was given.
+            bool startThread = (nodePort.StatusThreadHandle == null);
             if (nodePort.StatusThreadHandle == null)
             {
                 nodePort.StatusThreadTerminating = new System.Threading.AutoResetEvent(false);
@@ -1463,6 +1464,7 @@ namespace DALRATIX
             
             nodePort.StatusTimeInterval = statusTimeInterval;
 
+            if (startThread)
             switch (type)
             {
                 case CheckCommon.PortType.NET:
@@ -1496,7 +1498,8 @@ namespace DALRATIX
 
             // The thread starts before the object is added. It waits on PSLock, so it sees the
             // list either without the new object or with it complete.
-            nodePort.StatusThreadHandle.Start(nodePort);
+            if (startThread)
+                nodePort.StatusThreadHandle.Start(nodePort);
 
             bFind = false;
 
@@ -2579,9 +2582,9 @@ namespace DALRATIX
                             int dummy = 0;
 
                             eventLog.Logput(PriraVex.TraceLogLevel.DeviceCalled, "DALRATIX.dll", ClassName, "StatusThreadNet", "PSGetStatusResponse Start");
-                            // The reply is requested with PortId. For a network port that equals
-                            // SocketId, because PMOpenPort sets both from the socket.
-                            PortService.PSGetStatusResponse(portSpec.PortId, ref nodePMSTatus.StatusResponseStr, ref nodePMSTatus.StatusResponseStrSize, ref errCode, ref dummy, GetResponseFlg);
+                            // The reply is requested with SocketId, which is updated when the
+                            // socket is reopened.
+                            PortService.PSGetStatusResponse(portSpec.SocketId, ref nodePMSTatus.StatusResponseStr, ref nodePMSTatus.StatusResponseStrSize, ref errCode, ref dummy, GetResponseFlg);
                             if (nodePMSTatus.StatusResponseStr != null)
                             {
                                 eventLog.Logput(PriraVex.TraceLogLevel.DeviceCalled, "DALRATIX.dll", ClassName, "StatusThreadNet", "Size:" + nodePMSTatus.StatusResponseStrSize.ToString() + " Str:" + BitConverter.ToString(nodePMSTatus.StatusResponseStr, 0));
@@ -3541,7 +3544,7 @@ namespace DALRATIX
                                                         {
                                                             if ((key4 = key3.OpenSubKey(sKeyNames2[k2])) != null)
                                                             {
-                                                                if ((portNameBuffer = key4.GetValue("ParentIdPrefix").ToString()) != null)
+                                                                if ((portNameBuffer = key4.GetValue("ParentIdPrefix") as string) != null)
                                                                 {
                                                                     try
                                                                     {
@@ -3874,7 +3877,7 @@ namespace DALRATIX
                                 }
 
                                 //終端(0x00)を探す
-                                for (printerInfoLen = 0; printerInfoLen < cbRed; printerInfoLen++)
+                                for (printerInfoLen = chkSum; printerInfoLen < cbRed; printerInfoLen++)
                                 {
                                     if (recBuf[printerInfoLen] == 0x00) //バイナリ0x00発見のフラグ
                                     {
