@@ -242,6 +242,12 @@ namespace DALRATIX
                                 uint ulCount = System.BitConverter.ToUInt16(data, i + 3);
                                 i = i + (int)(ulCount + 5);
                             }
+                            else
+                            {
+                                // Other parameter blocks are dropped whole.
+                                uint ulCount = System.BitConverter.ToUInt16(data, i + 3);
+                                i = i + (int)(ulCount + 5);
+                            }
                         } // ^^
                         else if (System.BitConverter.ToUInt16(commandBuffer, 0) == ConstManager.MAKEWORD((char)29, (char)40)
                                  && data[i + 2] == 78)
@@ -361,7 +367,7 @@ namespace DALRATIX
                                 mode = 0;
                                 // A left-alignment command also reloads the start position, which
                                 // is the page position until the first feed.
-                                if ((data.Length < (i + 3)) && data[i + 3] != 29 && data[i + 4] != 42)
+                                if ((data.Length > (i + 4)) && data[i + 3] != 29 && data[i + 4] != 42)
                                 {
                                     outputFlag = true;
                                 }
@@ -483,6 +489,12 @@ namespace DALRATIX
                                 lfFlag = true;
                                 lastIsQR = true;
                             } // ^^
+                            else
+                            {
+                                uint ulCount = (uint)(5 + System.BitConverter.ToUInt16(data, i + 3));
+                                ConstManager.AppendChunk(ref command, ref commandLen, data, (uint)i, ulCount);
+                                i = i + (int)ulCount;
+                            }
                         } // ^^
                         else if (System.BitConverter.ToUInt16(commandBuffer, 0) == ConstManager.MAKEWORD((char)29, (char)92))
                         {
