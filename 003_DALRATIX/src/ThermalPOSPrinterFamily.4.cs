@@ -85,10 +85,14 @@ namespace DALRATIX
                             {
                                 // Only the four-byte pattern matching the kanji-font selector is
                                 // skipped, as length word at i+3 plus 5; any other form of this
-                                // prefix leaves i unchanged.
+                                // prefix skips only the two command bytes.
                                 if (BitConverter.ToInt32(data, i + 2) == ConstManager.MAKELONG(ConstManager.MAKEWORD('\x41', '\x02'), ConstManager.MAKEWORD('\x00', '\x30')))
                                 {
                                     i += (int)(BitConverter.ToUInt16(data, i + 3) + 5);
+                                }
+                                else
+                                {
+                                    i += 2;
                                 }
                             }
                             else if (BitConverter.ToUInt16(cmd, 0) == ConstManager.MAKEWORD('\x1D', '\x28') && data[i + 2] == 'N')
