@@ -57,6 +57,7 @@ namespace DALRATIX
             // Tells the page-mode barcode builder whether a page-mode item has already come before
             // it. It is reset before the second pass so both passes see the same sequence.
             bool isNoPageModeData = true;
+            uint qrcodeWidthIdx = qrcodeWidthListRemoveCnt;
 
             // First Loop
             foreach (PrintOperation poc in collection)
@@ -130,17 +131,21 @@ namespace DALRATIX
 
                     if (((int)State.RecRotationMode & (int)Rotation.Barcode) != (int)Rotation.Barcode)
                     {
+                        if ((int)symbology == 505)
+                        {
+                            qrcodeWidthIdx++;
+                        }
                         continue;
                     }
 
                     // Symbology 505 is handled as a QR code. Its sizes come precomputed from
                     // QRCodeWidthList as comma-separated fields, not from a command build. In this
-                    // pass the index is read but not advanced, so the second pass reads the same
-                    // entry.
+                    // pass only a local copy of the index is advanced, so the second pass reads the
+                    // same entries.
                     if ((int)symbology == 505)
                     {
                         // QRCode 
-                        string[] QRCodeSpl = QRCodeWidthList[(int)qrcodeWidthListRemoveCnt].Split(',');
+                        string[] QRCodeSpl = QRCodeWidthList[(int)qrcodeWidthIdx++].Split(',');
                         prnCmdSize0PM = UInt32.Parse(QRCodeSpl[0]);
                         pbuf_Size = UInt32.Parse(QRCodeSpl[1]);
                     }
@@ -234,14 +239,17 @@ namespace DALRATIX
 
                         // An item without the rotation flag is printed immediately and unrotated
                         // through DoPrinting, so it goes out before the page-mode block built at
-                        // the end. The command builder's error is overwritten by the DoPrinting
-                        // result, so only the printing result is checked.
+                        // the end. Printing happens only when the command builder succeeds, so
+                        // either error reaches the check below.
                         if (((int)State.RecRotationMode & (int)Rotation.Bitmap) != (int)Rotation.Bitmap)
                         {
                             _eInfo = GetPrintBitmapCommand((PrinterStation)(Station), bm, iWidth, iAlign, ref prnCmdBufPM, ref prnCmdSizeBufPM, pStateInfo);
 
-                            _eInfo = this.DoPrinting(((PrintOperationCollection)collection).Station,
-                                    prnCmdBufPM, prnCmdSizeBufPM, true, true);
+                            if (_eInfo.errorCode == Microsoft.PointOfService.ErrorCode.Success)
+                            {
+                                _eInfo = this.DoPrinting(((PrintOperationCollection)collection).Station,
+                                        prnCmdBufPM, prnCmdSizeBufPM, true, true);
+                            }
 
                             // init for next
                             prnCmdBufPM = null;
@@ -289,8 +297,11 @@ namespace DALRATIX
                                                         ref prnCmdBufPM, ref prnCmdSizeBufPM, ref prnCmdSize0PM,
                                                         ref pbuf_Size, ref moduleWidth, false, pStateInfo, false);
 
-                        _eInfo = this.DoPrinting(((PrintOperationCollection)collection).Station,
-                                prnCmdBufPM, prnCmdSizeBufPM, true, true);
+                        if (_eInfo.errorCode == Microsoft.PointOfService.ErrorCode.Success)
+                        {
+                            _eInfo = this.DoPrinting(((PrintOperationCollection)collection).Station,
+                                    prnCmdBufPM, prnCmdSizeBufPM, true, true);
+                        }
 
                         // init for next
                         prnCmdBufPM = null;
@@ -322,8 +333,11 @@ namespace DALRATIX
                         {
                             _eInfo = GetPrintBitmapCommand((PrinterStation)(Station), pBitmap, iWidth, iAlign, ref prnCmdBufPM, ref prnCmdSizeBufPM, pStateInfo);
 
-                            _eInfo = this.DoPrinting(((PrintOperationCollection)collection).Station,
-                                    prnCmdBufPM, prnCmdSizeBufPM, true, true);
+                            if (_eInfo.errorCode == Microsoft.PointOfService.ErrorCode.Success)
+                            {
+                                _eInfo = this.DoPrinting(((PrintOperationCollection)collection).Station,
+                                        prnCmdBufPM, prnCmdSizeBufPM, true, true);
+                            }
 
                             // init for next
                             prnCmdBufPM = null;
