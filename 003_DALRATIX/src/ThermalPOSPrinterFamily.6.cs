@@ -309,6 +309,12 @@ namespace DALRATIX
                             // In the first pass the size shrinks without setting a direction while
                             // the reply lacks the print-OK flag, so the next pass is again treated
                             // as the first.
+                            if (ModuleWidth == 1)
+                            {
+                                // 小さくなり過ぎ
+                                retInf.errorCode = ErrorCode.Illegal;
+                                return retInf;
+                            }
                             ModuleWidth--;               // 狭まる方向の検索
                         }
                         else
