@@ -73,14 +73,10 @@ namespace DALRATIX
             catch (Microsoft.PointOfService.PosControlException exc)
             {
                 eventLog.Logput(PriraVex.TraceLogLevel.Err, "DALRATIX.dll", ClassName, "~CTCashDrawer1", exc.Message);
-
-                throw exc;
             }
             catch (Exception exc)
             {
                 eventLog.Logput(PriraVex.TraceLogLevel.Err, "DALRATIX.dll", ClassName, "~CTCashDrawer1", exc.Message);
-
-                throw new PosControlException("", ErrorCode.Illegal);
             }
         }
         #endregion
