@@ -65,14 +65,12 @@ namespace DALRATIX {
 								TraceLogLevel.ERROR, "DALRATIX.dll", ClassName,
 								"~CTCashDrawer2", e.Message 
 							);
-				throw e;
 			}
 			catch(Exception e) {
 				eventLog.Logput	(
 								TraceLogLevel.ERROR, "DALRATIX.dll", ClassName,
 								"~CTCashDrawer2", e.Message 
 							);
-				throw new PosControlException("", ErrorCode.Illegal);
 			}
 		}
 
