@@ -69,14 +69,12 @@ namespace DALRATIX {
 								TraceLogLevel.ERROR, "DALRATIX.dll", ClassName,
 								"~ThermalCashDrawerFamily", e.Message 
 							);
-				throw e;
 			}
 			catch(Exception e) {
 				eventLog.Logput	(
 								TraceLogLevel.ERROR, "DALRATIX.dll", ClassName,
 								"~ThermalCashDrawerFamily", e.Message 
 							);
-				throw new PosControlException("", ErrorCode.Illegal);
 			}
 		}
 
