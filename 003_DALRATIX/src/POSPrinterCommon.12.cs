@@ -281,7 +281,8 @@ namespace DALRATIX
 
             watch.Start();
             portType = checkCommon.PortCheck(PortName);
-            while (((timeout == ConstManager.Forever) || ((ticks - watch.ElapsedMilliseconds) > 0)))
+            // A timeout of zero, or one already used up by base.Claim, still gets one pass.
+            do
             {
                 claimedFlag = true;
 
@@ -339,7 +340,7 @@ namespace DALRATIX
                 }
 
                 Thread.Sleep(100);
-            }
+            } while (((timeout == ConstManager.Forever) || ((ticks - watch.ElapsedMilliseconds) > 0)));
             if (timeoutFlag)
             {
                 retStatus.errorCode = ErrorCode.Timeout;
