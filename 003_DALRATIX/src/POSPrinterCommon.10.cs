@@ -819,10 +819,9 @@ namespace DALRATIX {
             }
 
             PrinterStateInfo DocPrinterState = new PrinterStateInfo(state);
-            DoValidateData(station, tempdata, ref printdata, ref strlen, false, (UInt32)tempdata.Length, DocPrinterState, false, POSPrinterCommon.GetQRCodeWidth.Get, ref qrwidthhitoutnum);
-            // Nothing is sent when validation produces no data. The result then keeps the initial
-            // state of TmpErrorInfo.
-            if ((null != printdata) && (0 < strlen))
+            TmpErrorInfo = DoValidateData(station, tempdata, ref printdata, ref strlen, false, (UInt32)tempdata.Length, DocPrinterState, false, POSPrinterCommon.GetQRCodeWidth.Get, ref qrwidthhitoutnum);
+            // Nothing is sent when validation fails or produces no data.
+            if ((TmpErrorInfo.errorCode == ErrorCode.Success) && (null != printdata) && (0 < strlen))
             {
                 TmpErrorInfo = DoPrinting(station, printdata, strlen, true, true);
             }
