@@ -147,6 +147,24 @@ public class CashDrawerTests : IDisposable
     }
 
     [Fact]
+    public void ClaimWithATimeoutOfZeroTakesAnAnsweringPrinter()
+    {
+        StartPrinter();
+        StartPortService();
+        CashDrawer drawer = CreateDrawer("CTCashDrawer1", "127.0.0.1");
+        drawer.Open();
+        try
+        {
+            drawer.Claim(0);
+            Assert.True(drawer.Claimed);
+        }
+        finally
+        {
+            Close(drawer);
+        }
+    }
+
+    [Fact]
     public void ClaimRefusesABadAddress()
     {
         StartPortService();

@@ -283,10 +283,15 @@ public class PosPrinterTests : IDisposable
         p.RotatePrint(PrinterStation.Receipt, PrintRotation.Rotate180);
         p.PrintNormal(PrinterStation.Receipt, "UPSIDE DOWN\n");
         p.RotatePrint(PrinterStation.Receipt, PrintRotation.Normal);
+        // A QR code command other than store, size and print goes out as it is.
+        p.RotatePrint(PrinterStation.Receipt, PrintRotation.Right90);
+        p.PrintNormal(PrinterStation.Receipt, "\x1D(k\x03\x00\x31\x45\x31QR\n");
+        p.RotatePrint(PrinterStation.Receipt, PrintRotation.Normal);
 
         AssertReceivedInOrder(
             B(0x1B, 'L'), B(0x1B, 'T', 1), B("SIDEWAYS"), B("Thanks!!"), B(0x0C),   // page mode, bottom to top, print
-            B(0x1B, '{', 1), B("UPSIDE DOWN\n"));
+            B(0x1B, '{', 1), B("UPSIDE DOWN\n"),
+            B(0x1B, 'T', 3), B(0x1D, '(', 'k', 3, 0, 0x31, 0x45, 0x31), B("QR"), B(0x0C));
     }
 
     [Fact]
@@ -400,6 +405,17 @@ public class PosPrinterTests : IDisposable
     {
         PosPrinter p = EnabledPrinter();
         Assert.Equal(ErrorCode.Illegal, Assert.Throws<PosControlException>(() => p.DirectIO(1, 0, null)).ErrorCode);
+    }
+
+    [Fact]
+    public void ClaimWithATimeoutOfZeroTakesAnAnsweringPrinter()
+    {
+        StartPrinterStandIn();
+        StartPortService();
+        printer = CreatePrinter("CTS310POSPrinter", "127.0.0.1", port.ToString());
+        printer.Open();
+        printer.Claim(0);
+        Assert.True(printer.Claimed);
     }
 
     [Fact]
