@@ -206,6 +206,7 @@ public class ConfigurationUtilityTests : IDisposable
                 List<string> errors = new List<string>();
                 OnDialog("AddDeviceName", dlg =>
                 {
+                    WidenTheNameInPlace(dlg, "txtAddDeviceName", "R");
                     TextBox name = Get<TextBox>(dlg, "txtAddDeviceName");
                     name.Text = "  ";
                     Answer(DialogResult.OK, errors);

@@ -141,6 +141,29 @@ internal static class ProgramWindows
         return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
     }
 
+    /// <summary>
+    /// Fills the form's name box to its width with the prefix and narrow letters, types a wide
+    /// letter over one of them as a user would, and lets the page paint; the name must then fit
+    /// the box again.
+    /// </summary>
+    internal static void WidenTheNameInPlace(Form f, string boxName, string prefix)
+    {
+        TextBox box = Get<TextBox>(f, boxName);
+        using (System.Drawing.Graphics g = f.CreateGraphics())
+        {
+            string name = prefix;
+            while (g.MeasureString(name + "i", box.Font).Width - 2 <= box.Width) name += "i";
+            box.Text = name;
+            f.Refresh();
+            box.SelectionStart = 5;
+            box.SelectionLength = 1;
+            box.SelectedText = "W";
+            f.Refresh();
+            Assert.True(g.MeasureString(box.Text, box.Font).Width - 2 <= box.Width, box.Text);
+            Assert.True(box.Text.Length < name.Length);
+        }
+    }
+
     internal static void Call(object o, string method)
     {
         o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)

@@ -362,6 +362,31 @@ public class WizardTests : IDisposable
         });
     }
 
+    [Fact]
+    public void ANameWidenedInPlaceIsCutBackToItsBox()
+    {
+        RunUi(() =>
+        {
+            CU.ConfigurationUtility form = Open();
+            try
+            {
+                On("PrinterModel", f => { WidenTheNameInPlace(f, "txtLogicalName", "P"); Call(f, "next_Click"); });
+                On("PaperModel", f => Call(f, "btnNext_Click"));
+                On("DetailSettings", f => Call(f, "btnNext_Click"));
+                On("Interface", f => { Get<ComboBox>(f, "cbPort").SelectedItem = "LPT1:"; Call(f, "btnNext_Click"); });
+                Drawers("AddCashDrawer", "rdTwoDrawer");
+                On("FirstDrawerSettings", f => { WidenTheNameInPlace(f, "txtLogicalName", "A"); Call(f, "btnNext_Click"); });
+                On("SecondDrawerSettings", f => { WidenTheNameInPlace(f, "txtLogicalName", "B"); Call(f, "btnNext_Click"); });
+                On("FinishDialog", f => Click(f, "btnFinish"));
+                form.addPrinterAToolStripMenuItem_Click(form, EventArgs.Empty);
+                Check();
+
+                Assert.Equal(3, form.POSDevice.DrawerList.Count + form.POSDevice.DeviceList.Count);
+            }
+            finally { Close(form); }
+        });
+    }
+
     // Mono's Form.Dispose(false), run by the finalizer of a form left undisposed, lays out its owner
     // on the finalizer thread with fonts already freed, and that ends the process.
     [Fact]
