@@ -11,7 +11,7 @@ namespace DALRATIX
 {
     /// <summary>
     /// POSPrinterCommon: fields, constructor, the common methods and the printer command
-    /// builders the other slices call. Each model family overrides the builders it supports.
+    /// builders the other parts call. Each model family overrides the builders it supports.
     /// </summary>
     public abstract partial class POSPrinterCommon : PosPrinterBase
     {

@@ -1,5 +1,5 @@
 ///
-/// POSPrinterCommon.cs
+/// POSPrinterCommon.PortAndImpl.cs
 ///
 
 using PriraVex;
