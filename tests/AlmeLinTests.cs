@@ -8,7 +8,7 @@ using Microsoft.PointOfService;
 using PortServiceRemote;
 using Xunit;
 
-// Job 18: AlmeLin's TestPrinter as the utility calls it, on a configuration XML (named by the
+// AlmeLin's TestPrinter as the utility calls it, on a configuration XML (named by the
 // registry) whose printer is the printer stand-in on 127.0.0.1; the result box it shows is read
 // and closed from a timer on the same thread.
 [Collection("PortService")]

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Xunit;
 using CU = ConfigurationUtility;
 
-// Job 29: under a Japanese locale (the kernel32 stand-in reads LC_ALL, else LANG) the main window
+// Under a Japanese locale (the kernel32 stand-in reads LC_ALL, else LANG) the main window
 // takes its captions from the embedded ConfigurationUtility.Japanese resource. Shares the
 // collection of the other tests that open the utility's forms, since the locale is process-wide.
 [Collection("PortService")]
