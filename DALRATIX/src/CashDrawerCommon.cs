@@ -207,7 +207,7 @@ namespace DALRATIX
 
                 PortBaudRate = 19200;
                 PortParity = 0;
-                PortHandShake = (uint)ConstManager.HandShake.HSNone;
+                PortHandShake = (uint)ConstManager.HandShake.DtrDsr;
                 PortBitLength = 8;
                 PortName = string.Empty;
                 AccessMode = ConstManager.AccessMode.AMShared;
@@ -1700,13 +1700,13 @@ namespace DALRATIX
                     portProperties.flags &= ~2u;   // _NOPARITY
                 }
 
-                if (PortHandShake == (uint)ConstManager.HandShake.HSNone)        // _NOHANDSHAKE
+                if (PortHandShake == (uint)ConstManager.HandShake.DtrDsr)        // DTR/DSR
                 {
                     portProperties.flags |= 8u;
                 }
                 else
                 {
-                    portProperties.flags &= ~8u;  // _NOHANDSHAKE
+                    portProperties.flags &= ~8u;  // Xon/Xoff
                 }
 
                 portProperties.flags |= 16u;         // COMFDtrControlEnable
@@ -1714,9 +1714,9 @@ namespace DALRATIX
                 portProperties.flags &= ~64u; // Check Win32 comm, disable
                 portProperties.flags &= ~128u; // Transmit even when XOff is received, disabled
 
-                // Any handshake other than HSNone turns on the hardware flow bits here and at the
+                // Any handshake other than DTR/DSR turns on the Xon/Xoff flow bits here and at the
                 // next test.
-                if (PortHandShake != (uint)ConstManager.HandShake.HSNone)// DTR/DSR and RTS/CTS use communication wiring instead of X-ON/X-OFF
+                if (PortHandShake != (uint)ConstManager.HandShake.DtrDsr)// Xon/Xoff on output
                 {
                     portProperties.flags |= 256u;
                 }
@@ -1725,7 +1725,7 @@ namespace DALRATIX
                     portProperties.flags &= ~256u;
                 }
 
-                if (PortHandShake != (uint)ConstManager.HandShake.HSNone)// RTS/CTS use communication wiring instead of RTS
+                if (PortHandShake != (uint)ConstManager.HandShake.DtrDsr)// Xon/Xoff on input
                 {
                     portProperties.flags |= 512u;
                 }

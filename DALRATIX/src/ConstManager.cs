@@ -289,11 +289,11 @@ namespace DALRATIX
 
         /// <summary>
         /// Handshake setting as the configuration stores it (the utility's list position):
-        /// HSNone (0) is its first entry, DTR/DSR; any other value is Xon/Xoff.
+        /// DtrDsr (0) is its first entry; any other value is Xon/Xoff.
         /// </summary>
         public enum HandShake
         {
-            HSNone                  = 0
+            DtrDsr                  = 0
         }
 
         /// <summary>

@@ -105,7 +105,7 @@ namespace DALRATIX
 
                 PortBaudRate = 19200;
                 PortParity = 0;
-                PortHandShake = (uint)ConstManager.HandShake.HSNone;
+                PortHandShake = (uint)ConstManager.HandShake.DtrDsr;
                 PortBitLength = 8;
                 PortName = string.Empty;
                 AccessMode = ConstManager.AccessMode.AMShared;
