@@ -1214,7 +1214,7 @@ namespace ConfigurationUtility
 				OldPort = psData.Port;
 
 				// Displays a property
-				SetPrinterPropertires(psData);
+				SetPrinterProperties(psData);
 
 				// Can select 'Add CashDrawer' menu to printer
 				addCashDrawerToolStripMenuItem.Enabled = true;

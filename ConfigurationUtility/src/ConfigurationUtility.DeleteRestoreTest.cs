@@ -199,10 +199,10 @@ namespace ConfigurationUtility
             if (objText == "PosPrinter")
             {
                 string printer = tree.SelectedNode.Text;
-                // The test method is invoked on MyCheckHealtObj with the node text as its only
+                // The test method is invoked on MyCheckHealthObj with the node text as its only
                 // argument. Nothing happens when no method is set.
                 if (MethodPrinterTest != null)
-                    MethodPrinterTest.Invoke(MyCheckHealtObj, new Object[] {printer});
+                    MethodPrinterTest.Invoke(MyCheckHealthObj, new Object[] {printer});
             }
         }
 
@@ -221,7 +221,7 @@ namespace ConfigurationUtility
             {
                 string drawer = tree.SelectedNode.Text;
                 if (MethodDrawerTest != null)
-                    MethodDrawerTest.Invoke(MyCheckHealtObj, new Object[] { drawer});
+                    MethodDrawerTest.Invoke(MyCheckHealthObj, new Object[] { drawer});
             }
         }
 

@@ -44,7 +44,7 @@ namespace ConfigurationUtility {
 		/// Fills the form from a printer's saved settings. Each combo box is matched by the text of
 		/// the stored value. Boxes with no match are left unselected or set to their first entry.
 		/// </summary>
-		public void SetPrinterPropertires(PrinterData printer) {
+		public void SetPrinterProperties(PrinterData printer) {
 			/* Port */
 			System.Collections.IEnumerator myEnumerator = null;
 			int index = -1;

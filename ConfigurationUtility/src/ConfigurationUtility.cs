@@ -153,7 +153,7 @@ namespace ConfigurationUtility
 		private string CommandArg = "";
 		private Assembly MyCheckHealthLibrary = null;
 		private Type MyCheckHealthType = null;
-		private object MyCheckHealtObj = null;
+		private object MyCheckHealthObj = null;
 		private MethodInfo MethodPrinterTest = null;
 		private MethodInfo MethodDrawerTest = null;
 		private System.ComponentModel.IContainer components = null;
@@ -260,7 +260,7 @@ namespace ConfigurationUtility
             ToolStripManager.VisualStylesEnabled = false;
 
             // The health-check library is optional. If it fails to load, or the type or methods
-            // are not found, the exception is swallowed and MyCheckHealtObj, MethodPrinterTest and
+            // are not found, the exception is swallowed and MyCheckHealthObj, MethodPrinterTest and
             // MethodDrawerTest stay null. Any code that invokes them has to allow for null.
             try
             {
@@ -273,7 +273,7 @@ namespace ConfigurationUtility
                 {
                     // The instance is created only when the type lookup succeeds. GetMethod
                     // returns null, without throwing, when a method name is absent.
-                    MyCheckHealtObj = System.Activator.CreateInstance(MyCheckHealthType);
+                    MyCheckHealthObj = System.Activator.CreateInstance(MyCheckHealthType);
                     MethodPrinterTest = MyCheckHealthType.GetMethod("TestPrinter");
                     MethodDrawerTest = MyCheckHealthType.GetMethod("TestDrawer");
                 }
@@ -434,8 +434,8 @@ namespace ConfigurationUtility
 			DrawerData dd = null;
 			List<string> LogList = new List<string>();
 			// -------------
-			POSDevice.DeviceList.Sort(comperaListData);
-			POSDevice.DrawerList.Sort(comperaListData);
+			POSDevice.DeviceList.Sort(compareListData);
+			POSDevice.DrawerList.Sort(compareListData);
 			// POSDeviceforSave is built from GetCopy results rather than the lists themselves, so
 			// edits to POSDevice do not write through to the state kept for saving.
 			POSDeviceforSave.PortList = GetCopy(POSDevice.PortList);
@@ -469,7 +469,7 @@ namespace ConfigurationUtility
 		/// of each is compared instead, giving a stable order for several devices under one service
 		/// object. A printer with no logical names keeps its service object name as its key.
 		/// </summary>
-		private static int comperaListData(PrinterData printer1, PrinterData printer2)
+		private static int compareListData(PrinterData printer1, PrinterData printer2)
 		{
 			string a = null;
 			string b = null;
@@ -495,7 +495,7 @@ namespace ConfigurationUtility
 		/// Drawer version of the same rule: service object name first, then the last logical drawer
 		/// name when the names tie.
 		/// </summary>
-		private static int comperaListData(DrawerData drawer1, DrawerData drawer2)
+		private static int compareListData(DrawerData drawer1, DrawerData drawer2)
 		{
 			string a = null;
 			string b = null;

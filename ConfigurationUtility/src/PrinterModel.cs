@@ -41,7 +41,7 @@ namespace ConfigurationUtility
         private bool myTextChange = false;
         private string Printers;
         private int start = -1;
-        private bool ChkLenght = false;
+        private bool ChkLength = false;
         private ContextMenu contextMenu;
         private string LogicalName;
 
@@ -438,18 +438,18 @@ namespace ConfigurationUtility
 
         private void cbPrinterModels_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Each model change proposes a fresh name. ChkLenght makes the next paint trim that
+            // Each model change proposes a fresh name. ChkLength makes the next paint trim that
             // name from its end instead of from the caret.
             Printer.Key = cbPrinterModels.SelectedItem.ToString();
             int number = POSDevice.IsPrinterNumber(Printer);
             txtLogicalName.Text = cbPrinterModels.SelectedItem.ToString() + "_" + number.ToString();
             txtLogicalName.SelectAll();
-            ChkLenght = true;
+            ChkLength = true;
         }
 
         /// <summary>
         /// Keeps the device name within the text box width, with a 2-pixel allowance. A name set by
-        /// code (ChkLenght) is trimmed from its end. A user edit is undone backwards from the
+        /// code (ChkLength) is trimmed from its end. A user edit is undone backwards from the
         /// caret, by at most the characters it added.
         /// </summary>
         private void PrinterModel_Paint(object sender, PaintEventArgs e)
@@ -465,7 +465,7 @@ namespace ConfigurationUtility
                 {
                     break;
                 }
-                if (ChkLenght)
+                if (ChkLength)
                 {
                     while (true)
                     {
@@ -476,7 +476,7 @@ namespace ConfigurationUtility
                         }
                         this.txtLogicalName.Text = this.txtLogicalName.Text.Remove(this.txtLogicalName.Text.Length - 1);
                     }
-                    ChkLenght = false;
+                    ChkLength = false;
                 }
                 else
                 {
