@@ -803,7 +803,7 @@ namespace DALRATIX {
 
             byte[] printdata = null;
             uint strlen = 0;
-            uint qrwidthhitoutnum = 0;
+            uint qrcodeWidthListRemoveCnt = 0;
 
             try
             {
@@ -819,7 +819,7 @@ namespace DALRATIX {
             }
 
             PrinterStateInfo DocPrinterState = new PrinterStateInfo(state);
-            TmpErrorInfo = DoValidateData(station, tempdata, ref printdata, ref strlen, false, (UInt32)tempdata.Length, DocPrinterState, false, POSPrinterCommon.GetQRCodeWidth.Get, ref qrwidthhitoutnum);
+            TmpErrorInfo = DoValidateData(station, tempdata, ref printdata, ref strlen, false, (UInt32)tempdata.Length, DocPrinterState, false, POSPrinterCommon.GetQRCodeWidth.Get, ref qrcodeWidthListRemoveCnt);
             // Nothing is sent when validation fails or produces no data.
             if ((TmpErrorInfo.errorCode == ErrorCode.Success) && (null != printdata) && (0 < strlen))
             {
@@ -848,7 +848,7 @@ namespace DALRATIX {
             ErrorInfo TmpErrorInfo = new ErrorInfo();
             byte[] normaldata = null;
             UInt32 normaldatasize = 0;
-            UInt32 qrwidthhitoutnum = 0;
+            UInt32 qrcodeWidthListRemoveCnt = 0;
 
             // The QR width list lock is held for the whole job, status check included, and is
             // released in finally on every path.
@@ -875,8 +875,8 @@ namespace DALRATIX {
 
                 PrinterStateInfo DocPrinterState = new PrinterStateInfo(state);
                 // GetAndDelete tells GetPrintNormalCommand to take widths from the list.
-                // qrwidthhitoutnum counts them for removal in finally.
-                TmpErrorInfo = GetPrintNormalCommand(station, data, ref normaldata, ref normaldatasize, DocPrinterState, false, POSPrinterCommon.GetQRCodeWidth.GetAndDelete, ref qrwidthhitoutnum);
+                // qrcodeWidthListRemoveCnt counts them for removal in finally.
+                TmpErrorInfo = GetPrintNormalCommand(station, data, ref normaldata, ref normaldatasize, DocPrinterState, false, POSPrinterCommon.GetQRCodeWidth.GetAndDelete, ref qrcodeWidthListRemoveCnt);
                 if (TmpErrorInfo.errorCode == ErrorCode.Success) {
                     if (null != normaldata && 0 < normaldatasize) {
                         TmpErrorInfo = DoPrinting(station, normaldata, normaldatasize, true, true);
@@ -925,7 +925,7 @@ namespace DALRATIX {
                 // Used QR widths are dropped only on success or when the device is Idle. Otherwise
                 // they stay at the front of the list for a retry.
                 if ((Result.ErrorCode == ErrorCode.Success) || (this.Properties.State == ControlState.Idle)) {
-                    for (int i = 0; i < qrwidthhitoutnum; i++) {
+                    for (int i = 0; i < qrcodeWidthListRemoveCnt; i++) {
                         QRCodeWidthList.RemoveAt(0);
                     }
                 }

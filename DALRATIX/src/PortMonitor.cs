@@ -2194,7 +2194,7 @@ namespace DALRATIX
             //更新対象統計情報
             Byte[][] statisticsInfoArray = new Byte[3][];
             bool getStatResult = false;
-            bool setSataResult = false;
+            bool setStatisticsResult = false;
             bool getResponseFlgOn = false;
             bool ReadWrite_WaitOne = false;
             bool threadStarted = false;
@@ -2453,8 +2453,8 @@ namespace DALRATIX
                             }
                             if (getStatResult)
                             {
-                                setSataResult = SetStatisticsInfo(statisticsInfoArray);
-                                if (setSataResult)
+                                setStatisticsResult = SetStatisticsInfo(statisticsInfoArray);
+                                if (setStatisticsResult)
                                 {
                                     setStatisticsFinished = true;
                                     GetStatisticsInfo = false;
@@ -2516,7 +2516,7 @@ namespace DALRATIX
             //更新対象統計情報
             Byte[][] statisticsInfoArray = new Byte[3][];
             bool getStatResult = false;
-            bool setSataResult = false;
+            bool setStatisticsResult = false;
             bool getResponseFlgOn = false;
             bool ReadWrite_WaitOne = false;
             bool threadStarted = false;
@@ -2812,8 +2812,8 @@ namespace DALRATIX
                             }
                             if (getStatResult)
                             {
-                                setSataResult = SetStatisticsInfo(statisticsInfoArray);
-                                if (setSataResult)
+                                setStatisticsResult = SetStatisticsInfo(statisticsInfoArray);
+                                if (setStatisticsResult)
                                 {
                                     setStatisticsFinished = true;
                                     GetStatisticsInfo = false;
@@ -2872,7 +2872,7 @@ namespace DALRATIX
             //更新対象統計情報
             Byte[][] statisticsInfoArray = new Byte[3][];
             bool getStatResult = false;
-            bool setSataResult = false;
+            bool setStatisticsResult = false;
             bool getResponseFlgOn = false;
             bool ReadWrite_WaitOne = false;
             bool threadStarted = false;
@@ -3155,8 +3155,8 @@ namespace DALRATIX
                             }
                             if (getStatResult)
                             {
-                                setSataResult = SetStatisticsInfo(statisticsInfoArray);
-                                if (setSataResult)
+                                setStatisticsResult = SetStatisticsInfo(statisticsInfoArray);
+                                if (setStatisticsResult)
                                 {
                                     setStatisticsFinished = true;
                                     GetStatisticsInfo = false;
@@ -3622,7 +3622,6 @@ namespace DALRATIX
             int i = 0;
 
             string printerName = string.Empty;
-            uint solationBitPattan = 0x800;
 
             if ((key1 = key2.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Print\\Printers")) != null)
             {
@@ -3641,7 +3640,7 @@ namespace DALRATIX
                                     printerName = sKeyNames1[i];
                                     try
                                     {
-                                        if ((PrtInfoAccess.GetPrinterInfo(printerName).Attributes & solationBitPattan) 
+                                        if ((PrtInfoAccess.GetPrinterInfo(printerName).Attributes & PrtInfoAccess.PRINTER_ATTRIBUTE_ENABLE_BIDI) 
                                             != 0)
                                         {
                                             ret = true;
@@ -3701,9 +3700,9 @@ namespace DALRATIX
             PriraVex.EventTraceLog statLog = new PriraVex.EventTraceLog();
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
             long tick = 0;
-            bool chkHijiki = false;
+            bool infoStartFound = false;
             bool chkRet = false;
-            int chkSum = 0;
+            int infoStart = 0;
             int printerInfoLen = 0;
 
             ReadWrite.WaitOne(System.Threading.Timeout.Infinite, false);
@@ -3852,32 +3851,32 @@ namespace DALRATIX
                                 {
                                     continue; //空読込(0byte)なら処理を先へ進めず待つ
                                 }
-                                else if (chkHijiki == false)
+                                else if (infoStartFound == false)
                                 {
-                                    chkSum = 0;
+                                    infoStart = 0;
                                     //'_'を探し、その次のバイトからを統計情報とする
-                                    for (chkSum = 0; chkSum < cbRed; chkSum++)
+                                    for (infoStart = 0; infoStart < cbRed; infoStart++)
                                     {
-                                        if (recBuf[chkSum] == 0x5F) // '_'
+                                        if (recBuf[infoStart] == 0x5F) // '_'
                                         {
-                                            chkSum = chkSum + 1;
-                                            chkHijiki = true;   //先頭発見のフラグ
+                                            infoStart = infoStart + 1;
+                                            infoStartFound = true;   //先頭発見のフラグ
                                             break;
                                         }
                                     }
 
                                     // No '_' in this chunk: the chunk is cleared and the search
                                     // goes on with the next read.
-                                    if (chkSum == cbRed)
+                                    if (infoStart == cbRed)
                                     {
-                                        chkSum = 0;
+                                        infoStart = 0;
                                         System.Array.Clear(recBuf, 0, Convert.ToInt32(cbRed));//初期化
                                         continue;   //まだ先頭位置が分からない場合
                                     }
                                 }
 
                                 //終端(0x00)を探す
-                                for (printerInfoLen = chkSum; printerInfoLen < cbRed; printerInfoLen++)
+                                for (printerInfoLen = infoStart; printerInfoLen < cbRed; printerInfoLen++)
                                 {
                                     if (recBuf[printerInfoLen] == 0x00) //バイナリ0x00発見のフラグ
                                     {
@@ -3889,14 +3888,14 @@ namespace DALRATIX
                                 // Length of the data between the start offset and the terminator.
                                 // For example, '_' at 4 and 0x00 at 9 gives bytes 5 to 8, which is
                                 // 4 bytes.
-                                recBufLen = (uint)(printerInfoLen - chkSum);
+                                recBufLen = (uint)(printerInfoLen - infoStart);
                                                                
                                 //printerInfoの末尾に詰める
-                                ConstManager.AppendChunk(ref printerInfo, ref totalRecSize, recBuf, (uint)chkSum, recBufLen);
+                                ConstManager.AppendChunk(ref printerInfo, ref totalRecSize, recBuf, (uint)infoStart, recBufLen);
 
                                 System.Array.Clear(recBuf, 0, Convert.ToInt32(cbRed));//初期化
 
-                                chkSum = 0;
+                                infoStart = 0;
                                 
                                 //'\0'を見つけたら終了
                                 if (chkRet == true)

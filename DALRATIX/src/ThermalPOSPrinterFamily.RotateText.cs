@@ -95,7 +95,7 @@ namespace DALRATIX
 			// Fix End 2017/2/2
 
             // Add Start 2017/04/10
-            byte[] charHightList = System.BitConverter.GetBytes(GetCharHeightList());
+            byte[] charHeightList = System.BitConverter.GetBytes(GetCharHeightList());
             // Add 2017/04/10 End
             // Add Start 2017/04/05
             if (NumberOfFontSupported == 3)
@@ -133,7 +133,7 @@ namespace DALRATIX
 				}
             }
             // Add 2017/04/05 End
-            charmoveY = charHightList[GetCurrentFontSelected(printerStateInfo.RecLineChars)];
+            charmoveY = charHeightList[GetCurrentFontSelected(printerStateInfo.RecLineChars)];
 
 
 			// Widths scale with magnification, which starts at 1.
@@ -272,7 +272,7 @@ namespace DALRATIX
                                 {
                                     // An out-of-range font number is written back into data as the
                                     // highest supported font. This keeps the index into
-                                    // charHightList valid, and the printer receives the same
+                                    // charHeightList valid, and the printer receives the same
                                     // value.
                                     data[i + 2] = 2;
                                     charmoveXCJK = 8;
@@ -289,7 +289,7 @@ namespace DALRATIX
 
                             // Character height is looked up per font from the bytes of
                             // GetCharHeightList.
-                            charmoveY= charHightList[(data[i + 2])];
+                            charmoveY= charHeightList[(data[i + 2])];
                             unitMoveX = xMag * charmoveXCJK;
                             unitMoveY = yMag * charmoveY;
                             // Add End 2017/04/07
