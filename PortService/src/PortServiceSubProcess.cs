@@ -1774,7 +1774,7 @@ namespace PortService
             try
             {
 
-                name = e.IPAdddress + "_" + e.PortNo.ToString();
+                name = e.IPAddress + "_" + e.PortNo.ToString();
                 if (!IdDictionary.ContainsKey(name))
                 {
                     if (HandleDictionary.Count == Int32.MaxValue)

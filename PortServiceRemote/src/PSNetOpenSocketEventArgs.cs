@@ -11,7 +11,7 @@ namespace PortServiceRemote
         /// <summary>
         /// string文字型のIPアドレスのゲッター、セッター
         /// </summary>
-        private string iPAdddress = string.Empty;
+        private string iPAddress = string.Empty;
 
         /// <summary>
         /// ushortの符号なし整数型のポート番号のゲッター、セッター
@@ -42,10 +42,10 @@ namespace PortServiceRemote
         /// 引数に直接指定する以外に，コンフィグファイルから取得した値を代入することもできます。
         /// なお入出力引数の場合，処理完了後の取得結果が返却されます。
         /// </remarks>
-        public string IPAdddress
+        public string IPAddress
         {
-            get { return iPAdddress; }
-            set { iPAdddress = value; }
+            get { return iPAddress; }
+            set { iPAddress = value; }
         }
 
         /// <summary>
@@ -93,16 +93,16 @@ namespace PortServiceRemote
         /// <summary>
         /// ポートパラメータの初期化と、引数をプロパティへセットする処理です
         /// </summary>
-        /// <param name="tmpiPAdddress">ソケットのIPアドレス</param>
+        /// <param name="tmpiPAddress">ソケットのIPアドレス</param>
         /// <param name="tmpPortNo">ポート番号</param>
         /// <param name="tmpReOpenFlg">ポートを再オープン判定フラグ</param>
         /// <param name="tmpLoglevel">ログレベル</param>
         /// <param name="tmpProcessId">プロセスID</param>
-        public PSNetOpenSocketEventArgs(string tmpiPAdddress, ushort tmpPortNo, bool tmpReOpenFlg, TraceLogLevel tmpLoglevel, int tmpProcessId)
+        public PSNetOpenSocketEventArgs(string tmpiPAddress, ushort tmpPortNo, bool tmpReOpenFlg, TraceLogLevel tmpLoglevel, int tmpProcessId)
         {
             // The address string is stored without parsing. Malformed or empty text is only
             // discovered where it is used.
-            this.iPAdddress = tmpiPAdddress;
+            this.iPAddress = tmpiPAddress;
             // The port number is a ushort, so its range is limited to 0 through 65535. Zero is the
             // field default and is accepted.
             this.portNo = tmpPortNo;

@@ -489,15 +489,15 @@ namespace PortServiceRemote
 		}
 
 		/// <summary>
-		/// Open a network socket to iPAdddress:portNo through the handler, and return its code. The
+		/// Open a network socket to iPAddress:portNo through the handler, and return its code. The
 		/// socket handle comes back through socketHandleId. Clients only hand it back to the PSNet*
 		/// and status calls here, and they do not use it as a local handle.
 		/// </summary>
-		public int PSNetOpenSocket(string iPAdddress, ushort portNo, ref IntPtr socketHandleId, bool reOpenFlg, PriraVex.TraceLogLevel loglevel, int processId)
+		public int PSNetOpenSocket(string iPAddress, ushort portNo, ref IntPtr socketHandleId, bool reOpenFlg, PriraVex.TraceLogLevel loglevel, int processId)
 		{
 			int returnResult = 0;
 			//open socket remotely by PortService
-			returnResult = PSNetOpenSocketEvent(new PSNetOpenSocketEventArgs(iPAdddress, portNo, reOpenFlg, loglevel, processId), ref socketHandleId);
+			returnResult = PSNetOpenSocketEvent(new PSNetOpenSocketEventArgs(iPAddress, portNo, reOpenFlg, loglevel, processId), ref socketHandleId);
 
 			//return if remote Port service call success or fail
 			return returnResult;
