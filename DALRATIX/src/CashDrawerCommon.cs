@@ -527,7 +527,7 @@ namespace DALRATIX
             if (timeoutFlag)
             {
                 retStatus.errorCode = ErrorCode.Timeout;
-                retStatus.errorExtendedCode = (int)ErrorCodeExtended.None;
+                retStatus.errorExtendedCode = ErrorCodeExtended.None;
             }
             if (retStatus.errorCode != ErrorCode.Success)
             {
@@ -1311,7 +1311,7 @@ namespace DALRATIX
             ErrorInfo retStatus = new ErrorInfo();
             try
             {
-                GetCashDrawerCommands((int)ConstManager.OpenDrawer, 0, ref sendBytes, ref datalength);
+                GetCashDrawerCommands(ConstManager.OpenDrawer, 0, ref sendBytes, ref datalength);
                 // A subclass that returns no command bytes, or a length of zero, makes OpenDrawer
                 // fail with ErrorCode.Illegal before anything is written.
                 if (sendBytes == null || datalength == 0)
@@ -1584,7 +1584,7 @@ namespace DALRATIX
 
             // The external health check sends the same command bytes that OpenDrawer sends, so a
             // successful check also sends the drawer-open command to the port.
-            GetCashDrawerCommands((int)ConstManager.OpenDrawer, 0, ref opePointer, ref opelength);
+            GetCashDrawerCommands(ConstManager.OpenDrawer, 0, ref opePointer, ref opelength);
             if (opePointer != null && opelength != 0)
             {
                 // A zero handle means the port is not open. The health check then reports "Not
@@ -1686,7 +1686,7 @@ namespace DALRATIX
                 portProperties.BaudRate = PortBaudRate;
                 portProperties.ByteSize = (byte)PortBitLength;
                 portProperties.Parity = (byte)PortParity;
-                portProperties.StopBits = (int)ConstManager.OneStopBit;
+                portProperties.StopBits = ConstManager.OneStopBit;
                 // The flag bits are set or cleared against the settings just read, so any bit not
                 // named here is left as the port already had it.
                 portProperties.flags |= 1u;

@@ -18,7 +18,7 @@ namespace DALRATIX
         #region Fields
 
         /// <summary>Dll Name, as the trace lines give it.</summary>
-        protected const string AssemblyName = "DALRATIX.dll";
+        protected const string AssemblyName = ConstManager.DllName;
         /// <summary>Microsoft.PointOfService.dll Name</summary>
         protected const string SdkPointOfServiceDllName = "Microsoft.PointOfService.dll";
         /// <summary>Microsoft.PointOfService.ControlBase.dll Name</summary>
@@ -99,11 +99,11 @@ namespace DALRATIX
         {
             try
             {
-                StatusBackInterval = 5;
+                StatusBackInterval = ConstManager.StatusTimeInterval;
                 PortWriteTimeout = 2 * 1000;
                 WriteBufferSize = 3 * 1024;
 
-                PortBaudRate = 19200;
+                PortBaudRate = ConstManager.CBR19200;
                 PortParity = 0;
                 PortHandShake = (uint)ConstManager.HandShake.DtrDsr;
                 PortBitLength = 8;
@@ -149,12 +149,12 @@ namespace DALRATIX
                 string logFilePath = string.Empty;
                 string readVal = string.Empty;
                 int intValue = 0;
-                readVal = GetConfigurationProperty("LogFilePath");
+                readVal = GetConfigurationProperty(ConstManager.ConfigLogFilePath);
                 if (!string.IsNullOrEmpty(readVal))
                 {
                     logFilePath = readVal;
                 }
-                readVal = GetConfigurationProperty("LogLevel");
+                readVal = GetConfigurationProperty(ConstManager.ConfigLogLevel);
                 if (!string.IsNullOrEmpty(readVal))
                 {
                     if (int.TryParse(readVal, out intValue))
@@ -162,7 +162,7 @@ namespace DALRATIX
                         logLevel = (PriraVex.TraceLogLevel)intValue;
                     }
                 }
-                readVal = GetConfigurationProperty("LogSize");
+                readVal = GetConfigurationProperty(ConstManager.ConfigLogSize);
                 if (int.TryParse(readVal, out intValue))
                 {
                     logSize = intValue;
@@ -344,7 +344,7 @@ namespace DALRATIX
             if (timeoutFlag)
             {
                 retStatus.errorCode = ErrorCode.Timeout;
-                retStatus.errorExtendedCode = (int)ErrorCodeExtended.None;
+                retStatus.errorExtendedCode = ErrorCodeExtended.None;
             }
             if (retStatus.errorCode == ErrorCode.Success && base.DeviceEnabled == false && portType == CheckCommon.PortType.NET)
             {

@@ -16,7 +16,7 @@ namespace DALRATIX
         #region Fields
 
         private const string ClassName = "ThermalPOSPrinterFamily";
-        protected const string lDllName = "DALRATIX.dll";
+        protected const string lDllName = ConstManager.DllName;
 
         protected byte CurrentHorizontalScaling;            // Character width scale now in force (GS !)
         protected byte CurrentVerticalScaling;              // Character height scale now in force (GS !)
