@@ -195,7 +195,7 @@ namespace ConfigurationUtility
 					}
 
 					// Create Device table 
-					deviceID = psPrinter.ModelDecide(dataSetXML);
+					deviceID = psPrinter.FindDeviceId(dataSetXML);
 				}
 				else
 				{
@@ -256,7 +256,7 @@ namespace ConfigurationUtility
 						// Add DataRow to DataTable
 						dataTableDevice.Rows.Add(drNewPrinter);
 						// Create Device table
-						deviceID = psPrinter.ModelDecide(dataSetXML);
+						deviceID = psPrinter.FindDeviceId(dataSetXML);
 					}
 				}
 
@@ -453,7 +453,7 @@ namespace ConfigurationUtility
 						dataTableDevice.Rows.Add(drNewPrinter);
 					}
 					// Create Device table 
-					deviceID = psDrawer1.ModelDecide(dataSetXML);
+					deviceID = psDrawer1.FindDeviceId(dataSetXML);
 					// Update the drawer device data
 					psDrawer1.UpdateDataSet(dataSetXML, deviceID);
 
@@ -624,7 +624,7 @@ namespace ConfigurationUtility
 						dataTableDevice.Rows.Add(drNewPrinter);
 					}
 					// Create Device table for CTCashDrawer1
-					deviceID = psDrawer1.ModelDecide(dataSetXML);
+					deviceID = psDrawer1.FindDeviceId(dataSetXML);
 					// Update the drawer device data
 					psDrawer1.UpdateDataSet(dataSetXML, deviceID);
 
@@ -774,7 +774,7 @@ namespace ConfigurationUtility
 						dataTableDevice.Rows.Add(drNewPrinter);
 					}
 					// Create Device table for CTCashDrawer2
-					deviceID = psDrawer2.ModelDecide(DtXml);
+					deviceID = psDrawer2.FindDeviceId(DtXml);
 					// Update the drawer device data
 					psDrawer2.UpdateDataSet(DtXml, deviceID);
 
@@ -1102,8 +1102,8 @@ namespace ConfigurationUtility
 				// updated.
 				if (printerflg)
 				{
-					// Acquires the ModelDecide compare with XmlData
-					dID = SelectedPrinter.ModelDecide(DtXml);
+					// Acquires the FindDeviceId compare with XmlData
+					dID = SelectedPrinter.FindDeviceId(DtXml);
 					// Update settings value in xdoc
 					SelectedPrinter.UpdateLogLevel(DtXml, dID);
 					SelectedPrinter.UpdateLogSize(DtXml, dID);
@@ -1111,8 +1111,8 @@ namespace ConfigurationUtility
 				}
 				else
 				{
-					// Acquires the ModelDecide compare with XmlData
-					dID = SelectedDrawer.ModelDecide(DtXml);
+					// Acquires the FindDeviceId compare with XmlData
+					dID = SelectedDrawer.FindDeviceId(DtXml);
 					// Update settings value in xdoc
 					SelectedDrawer.UpdateLogLevel(DtXml, dID);
 					SelectedDrawer.UpdateLogSize(DtXml, dID);

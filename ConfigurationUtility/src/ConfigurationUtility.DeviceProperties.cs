@@ -744,7 +744,7 @@ namespace ConfigurationUtility {
 						}
 						this.POSDevice.DrawerList.Add(firstCashDrawer);
 					}
-					int modelNum = firstCashDrawer.ModelDecide(DtXml);
+					int modelNum = firstCashDrawer.FindDeviceId(DtXml);
 					firstCashDrawer.UpdateDataSet(DtXml, modelNum);
 					// logName ends up as the last entry of LogicalDrawer. It is empty if the list
 					// is empty.
@@ -853,7 +853,7 @@ namespace ConfigurationUtility {
 						}
 						tableDevice.Rows.Add(tableRow);
 					}
-					int modelNum = firstCashDrawer.ModelDecide(DtXml);
+					int modelNum = firstCashDrawer.FindDeviceId(DtXml);
 					firstCashDrawer.UpdateDataSet(DtXml, modelNum);
 					DrawerData drawerData = this.POSDevice.GetSelectedDrawer(firstCashDrawer.Key);
 					if (drawerData == null) {
@@ -960,7 +960,7 @@ namespace ConfigurationUtility {
 						}
 						tableDevice.Rows.Add(tableRow);
 					}
-					modelNum = secondCashDrawer.ModelDecide(DtXml);
+					modelNum = secondCashDrawer.FindDeviceId(DtXml);
 					secondCashDrawer.UpdateDataSet(DtXml, modelNum);
 					drawerData = this.POSDevice.GetSelectedDrawer(secondCashDrawer.Key);
 					if (drawerData == null) {
@@ -1037,7 +1037,7 @@ namespace ConfigurationUtility {
 				while (DrawerList.MoveNext()) {
 					DrawerData selectDrawer = new DrawerData();
 					selectDrawer = DrawerList.Current as DrawerData;
-					modelNum = selectDrawer.ModelDecide(DtXml);
+					modelNum = selectDrawer.FindDeviceId(DtXml);
 					selectDrawer.ReadDataSetDrawerValue(DtXml, modelNum);
 					refreshedDevice.DrawerList.Add(selectDrawer);
 					if (logicalName != null) {

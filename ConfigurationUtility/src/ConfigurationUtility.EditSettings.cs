@@ -106,7 +106,7 @@ namespace ConfigurationUtility
                 int i = 0;
                 // The old IP and port are passed so the lookup finds the row as it was before the
                 // edit. The IP and port-number updates below both write to that row.
-                i = this.SelectedPrinter.ModelDecide(this.DtXml, this.OldIP_Addr, this.OldPort);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml, this.OldIP_Addr, this.OldPort);
                 this.SelectedPrinter.UpdateIpAddr(this.DtXml, i);
                 this.SelectedPrinter.UpdatePortNo(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
@@ -134,7 +134,7 @@ namespace ConfigurationUtility
                 int i = 0;
                 // The device row index is looked up before Port changes, while the printer still
                 // matches its stored entry.
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 string key = this.SelectedPrinter.Key;
                 List<string> uList = POSDevice.GetPortList();
                 // A COM, USB or LPT port being left is added to the list returned by GetPortList.
@@ -213,7 +213,7 @@ namespace ConfigurationUtility
                     // be a plain integer.
                     this.SelectedPrinter.BaudRate = int.Parse(this.cbBaudRate.SelectedItem.ToString());
                     int i = 0;
-                    i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                    i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                     this.SelectedPrinter.UpdateBaudRate(this.DtXml, i);
                     this.saveToolStripMenuItem.Enabled = true;
                     this.restoreToolStripMenuItem.Enabled = true;
@@ -239,7 +239,7 @@ namespace ConfigurationUtility
                     // items changes the stored values.
                     this.SelectedPrinter.Parity = cbParity.SelectedIndex;
                     int i = 0;
-                    i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                    i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                     this.SelectedPrinter.UpdateParity(this.DtXml, i);
                     this.saveToolStripMenuItem.Enabled = true;
                     this.restoreToolStripMenuItem.Enabled = true;
@@ -265,7 +265,7 @@ namespace ConfigurationUtility
                     // applies.
                     this.SelectedPrinter.HandShake = cbHandShake.SelectedIndex;
                     int i = 0;
-                    i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                    i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                     this.SelectedPrinter.UpdateHandShake(this.DtXml, i);
                     this.saveToolStripMenuItem.Enabled = true;
                     this.restoreToolStripMenuItem.Enabled = true;
@@ -289,7 +289,7 @@ namespace ConfigurationUtility
                 // The value is parsed from the item text. An item that is not numeric throws here,
                 // before anything is written.
                 this.SelectedPrinter.StatusBackInterval = int.Parse(this.cbStatusBackInterval.SelectedItem.ToString());
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateStatusBackInterval(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -311,7 +311,7 @@ namespace ConfigurationUtility
                 int i = 0;
                 // The write timeout is parsed from the item text, so its items must be integers.
                 this.SelectedPrinter.WriteTimeout = int.Parse(this.cbWriteTimeout.SelectedItem.ToString());
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateWriteTimeout(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -333,7 +333,7 @@ namespace ConfigurationUtility
                 int i = 0;
                 // The write buffer is parsed from the item text, so its items must be integers.
                 this.SelectedPrinter.WriteBuffer = int.Parse(this.cbWriteBuffer.SelectedItem.ToString());
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateWriteBuffer(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -365,7 +365,7 @@ namespace ConfigurationUtility
                         case PORT:
                             // The drawer's row index is found before its Port changes, as with the
                             // printer.
-                            int port = drawer.ModelDecide(this.DtXml);
+                            int port = drawer.FindDeviceId(this.DtXml);
                             drawer.Port = cbPort.SelectedItem.ToString();
                             drawer.UpdatePort(this.DtXml, port);
 
@@ -385,36 +385,36 @@ namespace ConfigurationUtility
                             }
                             break;
                         case BAUDRATE:
-                            int baudrate = drawer.ModelDecide(this.DtXml);
+                            int baudrate = drawer.FindDeviceId(this.DtXml);
                             // TryParse writes 0 into BaudRate when the text does not parse. The
                             // zero is then written to the table.
                             int.TryParse(cbBaudRate.SelectedItem.ToString(), out drawer.BaudRate);
                             drawer.UpdateBaudRate(this.DtXml, baudrate);
                             break;
                         case PARITY:
-                            int parity = drawer.ModelDecide(this.DtXml);
+                            int parity = drawer.FindDeviceId(this.DtXml);
                             drawer.Parity = cbParity.SelectedIndex;
                             drawer.UpdateParity(this.DtXml, parity);
                             break;
                         case HANDSHAKE:
-                            int handshake = drawer.ModelDecide(this.DtXml);
+                            int handshake = drawer.FindDeviceId(this.DtXml);
                             drawer.HandShake = cbHandShake.SelectedIndex;
                             drawer.UpdateHandShake(this.DtXml, handshake);
                             break;
                         case WRITETIMEOUT:
-                            int writeTimeOut = drawer.ModelDecide(this.DtXml);
+                            int writeTimeOut = drawer.FindDeviceId(this.DtXml);
                             // As with the baud rate, text that does not parse leaves WriteTimeout
                             // at 0.
                             int.TryParse(cbWriteTimeout.SelectedItem.ToString(), out drawer.WriteTimeout);
                             drawer.UpdateWriteTimeout(this.DtXml, writeTimeOut);
                             break;
                         case WRITEBUFFER:
-                            int writeBuffer = drawer.ModelDecide(this.DtXml);
+                            int writeBuffer = drawer.FindDeviceId(this.DtXml);
                             int.TryParse(cbWriteBuffer.SelectedItem.ToString(), out drawer.WriteBuffer);
                             drawer.UpdateWriteBuffer(this.DtXml, writeBuffer);
                             break;
                         case STATUSBACKINTERVAL:
-                            int statusInterval = drawer.ModelDecide(this.DtXml);
+                            int statusInterval = drawer.FindDeviceId(this.DtXml);
                             // Text that does not parse sets StatusBackInterval to 0.
                             int.TryParse(cbStatusBackInterval.SelectedItem.ToString(), out drawer.StatusBackInterval);
                             drawer.UpdateStatusBackInterval(this.DtXml, statusInterval);
@@ -423,7 +423,7 @@ namespace ConfigurationUtility
                             // The old IP and port are used for the lookup, because this drawer's
                             // row still holds the values from before the dialog. The new address
                             // is assigned only after the index is found.
-                            int ip = drawer.ModelDecide(this.DtXml, this.OldIP_Addr, this.OldPort);
+                            int ip = drawer.FindDeviceId(this.DtXml, this.OldIP_Addr, this.OldPort);
                             drawer.IP_Addr = this.SelectedPrinter.IP_Addr;
                             drawer.UpdateIpAddr(this.DtXml, ip);
 
@@ -443,7 +443,7 @@ namespace ConfigurationUtility
                         case PORTNO:
                             // Unlike IP_ADDR, this lookup uses no old values. It runs after the
                             // IP_ADDR pass has already updated the drawer.
-                            int port_no = drawer.ModelDecide(this.DtXml);
+                            int port_no = drawer.FindDeviceId(this.DtXml);
                             drawer.PortNo = this.SelectedPrinter.PortNo;
                             drawer.UpdatePortNo(this.DtXml, port_no);
                             break;
@@ -468,7 +468,7 @@ namespace ConfigurationUtility
                         // The paper model is stored as the combo index.
                         this.SelectedPrinter.PaperModel = cbModel.SelectedIndex;
                         int i = 0;
-                        i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                        i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                         this.SelectedPrinter.UpdatePaperModel(this.DtXml, i);
                         this.saveToolStripMenuItem.Enabled = true;
                         this.restoreToolStripMenuItem.Enabled = true;
@@ -513,7 +513,7 @@ namespace ConfigurationUtility
                 // The column is stored as the combo index of the list built by AddCols.
                 this.SelectedPrinter.Column = cbColumns.SelectedIndex;
                 int i = 0;
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateColumn(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -533,7 +533,7 @@ namespace ConfigurationUtility
                 // When the item text is not numeric, OnTime becomes 0 through TryParse.
                 int.TryParse(cbSignalTime.SelectedItem.ToString(), out this.SelectedDrawer.OnTime);
                 int i = 0;
-                i = this.SelectedDrawer.ModelDecide(this.DtXml);
+                i = this.SelectedDrawer.FindDeviceId(this.DtXml);
                 this.SelectedDrawer.UpdateOnTime(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -552,7 +552,7 @@ namespace ConfigurationUtility
             {
                 this.SelectedPrinter.PrinterLangModel = cbLanguageModel.SelectedIndex;
                 int i = 0;
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdatePrinterLangModel(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -580,7 +580,7 @@ namespace ConfigurationUtility
                     this.SelectedPrinter.CharacterSet = int.Parse(cbCodeSet.SelectedItem.ToString());
                 }
                 int i = 0;
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateCharacterSet(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -607,7 +607,7 @@ namespace ConfigurationUtility
                     this.SelectedPrinter.MapResolution = 0;
                 }
                 int i = 0;
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateMapResolution(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -633,7 +633,7 @@ namespace ConfigurationUtility
                     this.SelectedPrinter.CheckResponse = 0;
                 }
                 int i = 0;
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateCheckResponse(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -657,7 +657,7 @@ namespace ConfigurationUtility
                     this.SelectedPrinter.UseNVram = 1;
                 }
                 int i = 0;
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateUseNVRAM(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -680,7 +680,7 @@ namespace ConfigurationUtility
                     this.SelectedPrinter.UseNVram = 0;
                 }
                 int i = 0;
-                i = this.SelectedPrinter.ModelDecide(this.DtXml);
+                i = this.SelectedPrinter.FindDeviceId(this.DtXml);
                 this.SelectedPrinter.UpdateUseNVRAM(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -721,7 +721,7 @@ namespace ConfigurationUtility
                     }
                 }
                 int i = 0;
-                i = this.SelectedDrawer.ModelDecide(this.DtXml);
+                i = this.SelectedDrawer.FindDeviceId(this.DtXml);
                 this.SelectedDrawer.UpdateCapStatus(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -748,7 +748,7 @@ namespace ConfigurationUtility
                     }
                 }
                 int i = 0;
-                i = this.SelectedDrawer.ModelDecide(this.DtXml);
+                i = this.SelectedDrawer.FindDeviceId(this.DtXml);
                 this.SelectedDrawer.UpdatePin3(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -775,7 +775,7 @@ namespace ConfigurationUtility
                     }
                 }
                 int i = 0;
-                i = this.SelectedDrawer.ModelDecide(this.DtXml);
+                i = this.SelectedDrawer.FindDeviceId(this.DtXml);
                 this.SelectedDrawer.UpdatePin3(this.DtXml, i);
                 this.saveToolStripMenuItem.Enabled = true;
                 this.restoreToolStripMenuItem.Enabled = true;
@@ -970,7 +970,7 @@ namespace ConfigurationUtility
                     posPrinter.LogicalPrinter.RemoveAt(index);
                     posPrinter.LogicalPrinter.Insert(index, modifyDevice.LogicalName);
 
-                    int device_id = posPrinter.ModelDecide(this.DtXml);
+                    int device_id = posPrinter.FindDeviceId(this.DtXml);
                     DataTable dt = DtXml.Tables["LogicalName"];
                     DataRow[] dr = dt.Select("Device_Id = " + device_id.ToString());
                     DataRow drPosPrinter = dr[index];
@@ -983,7 +983,7 @@ namespace ConfigurationUtility
                     cashDrawer.LogicalDrawer.RemoveAt(index);
                     cashDrawer.LogicalDrawer.Insert(index, modifyDevice.LogicalName);
 
-                    int device_id = cashDrawer.ModelDecide(this.DtXml);
+                    int device_id = cashDrawer.FindDeviceId(this.DtXml);
                     DataTable dt = DtXml.Tables["LogicalName"];
                     DataRow[] dr = dt.Select("Device_Id = " + device_id.ToString());
                     DataRow dr2 = dr[index];

@@ -133,7 +133,7 @@ namespace ConfigurationUtility
             ReadXml read = new ReadXml();
             // The record is located from the current Port, IP_Addr and PrinterID, so these must
             // still match what is stored when deleting.
-            int deviceID = ModelDecide(xmlDataSet);
+            int deviceID = FindDeviceId(xmlDataSet);
             read.DeleteDataSet(xmlDataSet, deviceID);
         }
 
@@ -465,7 +465,7 @@ namespace ConfigurationUtility
         /// under it whose HardwarePath equals the port, or the IP_Addr plus "_" plus PrinterID form
         /// for a network drawer.
         /// </summary>
-        public int ModelDecide(DataSet dataSet)
+        public int FindDeviceId(DataSet dataSet)
         {
             DataSet xmlDataSet = dataSet;
             DataTable dataTableObject = xmlDataSet.Tables["ServiceObject"];
@@ -522,7 +522,7 @@ namespace ConfigurationUtility
         /// be located after IP_Addr or Port on this object have changed; PrinterID is still the
         /// current one, so a changed printer ID breaks the network lookup.
         /// </summary>
-        public int ModelDecide(DataSet dataSet, string oldIP_Addr, string oldPort)
+        public int FindDeviceId(DataSet dataSet, string oldIP_Addr, string oldPort)
         {
             DataSet xmlDataSet = dataSet;
             DataTable dataTableObject = xmlDataSet.Tables["ServiceObject"];

@@ -194,16 +194,15 @@ namespace ConfigurationUtility
         }
 
         /// <summary>
-        /// Removes the stored entry that matches the current port or address. ModelDecide returns 0
-        /// when nothing matches, and that 0 is passed on unchanged. The value is a Device_Id even
-        /// though it is named serviceObjectID.
+        /// Removes the stored entry that matches the current port or address. FindDeviceId returns 0
+        /// when nothing matches, and that 0 is passed on unchanged.
         /// </summary>
         public void DeletePrinterfromData(DataSet dataSet)
         {
             DataSet dst = dataSet;
             rdXml = new ReadXml();
-            int serviceObjectID = ModelDecide(dst);
-            rdXml.DeleteDataSet(dst, serviceObjectID);
+            int deviceID = FindDeviceId(dst);
+            rdXml.DeleteDataSet(dst, deviceID);
         }
      
       
@@ -620,7 +619,7 @@ namespace ConfigurationUtility
         /// If no service object matches, ServiceObjectID stays 0 and only devices stored with
         /// ServiceObject_Id 0 can match.
         /// </summary>
-        public int ModelDecide(DataSet dataSet)
+        public int FindDeviceId(DataSet dataSet)
         {
             DataSet dsTemp = dataSet;
             DataTable dTableSO = dsTemp.Tables["ServiceObject"];
@@ -666,11 +665,11 @@ namespace ConfigurationUtility
             return deviceID;
         }
         /// <summary>
-        /// Same search as ModelDecide(DataSet), but using the earlier port and address. This lets
+        /// Same search as FindDeviceId(DataSet), but using the earlier port and address. This lets
         /// the entry stored under the old HardwarePath be found after the user has already edited
         /// Port or IP_Addr. Key is still the current value.
         /// </summary>
-        public int ModelDecide(DataSet dataSet, string oldIP_Addr, string oldPort)
+        public int FindDeviceId(DataSet dataSet, string oldIP_Addr, string oldPort)
         {
             DataSet dsTemp = dataSet;
             DataTable dTableSO = dsTemp.Tables["ServiceObject"];
