@@ -95,12 +95,14 @@ public class PortServiceLocalPortTests : IDisposable
     }
 
     // The status thread of the port sends the request, the printer's reply is kept, and the thread
-    // and then the service end.
+    // ends, starts again on the open port and ends; then the service ends.
     private void StatusThreadKeepsTheReplyAndEnds(Pty printer, IntPtr port)
     {
         Assert.True(printer.WaitFor(StatusRequest));
         printer.Write(new byte[] { 0x16 });
         Assert.Equal(new byte[] { 0x16 }, StatusResponse(port, true));
+        Assert.True(Within(() => remote.PSTerminateStatusThread(port)));
+        Assert.True(remote.PSStartStatusThread(port, 200, 3000, 500, string.Empty, false));
         Assert.True(Within(() => remote.PSTerminateStatusThread(port)));
         CloseAndEnd(port);
     }

@@ -2577,6 +2577,13 @@ namespace PortService
                                                 e.ReadTimeout,
                                                 e.PhysicalDeviceID,
                                                 e.SendBufferClearAtError);
+                        // A thread that has ended cannot start again, so one of the same kind takes its place.
+                        if (StatusThreadDictionary[e.PortHandleId].ThreadState == System.Threading.ThreadState.Stopped)
+                        {
+                            PortType type = PortCheck(NameDictionary[e.PortHandleId]);
+                            StatusThreadDictionary[e.PortHandleId] = (type == PortType.NoPnPUSB || type == PortType.PnPUSB) ?
+                                new Thread(new ParameterizedThreadStart(StatusThreadUSB)) : new Thread(new ParameterizedThreadStart(StatusThreadLocal));
+                        }
                         StatusThreadDictionary[e.PortHandleId].Start(args);
                     }
                 }
